@@ -174,18 +174,16 @@ public class AnimalController : MonoBehaviour {
 
 		if (idling){
 			cur_speed = cur_speed - Time.deltaTime*0.5f;
-			// Mathf.Clamp returns the clamped value, and it is not assigned here, so cur_speed
-			// itself is not limited.
-			Mathf.Clamp(cur_speed, 0, walk_speed);
+			cur_speed = Mathf.Clamp(cur_speed, 0, walk_speed);
 		}else
 		if (walking) {
 			if (cur_speed < walk_speed){
 				cur_speed = cur_speed + Time.deltaTime*2;
-				Mathf.Clamp(cur_speed, 0, walk_speed);
+				cur_speed = Mathf.Clamp(cur_speed, 0, walk_speed);
 			} else
 			if (cur_speed > walk_speed){
 				cur_speed = cur_speed - Time.deltaTime*1;
-				Mathf.Clamp(cur_speed, walk_speed, trot_speed);
+				cur_speed = Mathf.Clamp(cur_speed, walk_speed, trot_speed);
 			} 
 		}
 
@@ -216,26 +214,26 @@ public class AnimalController : MonoBehaviour {
 
 		if (idling){
 			cur_speed = cur_speed - Time.deltaTime*0.5f;
-			Mathf.Clamp(cur_speed, 0, walk_speed);
+			cur_speed = Mathf.Clamp(cur_speed, 0, walk_speed);
 		}else
 		if (walking) {
 			if (cur_speed < walk_speed){
 				cur_speed = cur_speed + Time.deltaTime*2;
-				Mathf.Clamp(cur_speed, 0, walk_speed);
+				cur_speed = Mathf.Clamp(cur_speed, 0, walk_speed);
 			} else
 			if (cur_speed > walk_speed){
 				cur_speed = cur_speed - Time.deltaTime*1;
-				Mathf.Clamp(cur_speed, walk_speed, trot_speed);
+				cur_speed = Mathf.Clamp(cur_speed, walk_speed, trot_speed);
 			} 
 		}else
 		if (trotting){
 			if (cur_speed < trot_speed){
 				cur_speed = cur_speed + Time.deltaTime*4;
-				Mathf.Clamp(cur_speed, 0, trot_speed);
+				cur_speed = Mathf.Clamp(cur_speed, 0, trot_speed);
 			} else
 				if (cur_speed > trot_speed){
 					cur_speed = cur_speed - Time.deltaTime*5;
-					Mathf.Clamp(cur_speed, trot_speed, run_speed);
+					cur_speed = Mathf.Clamp(cur_speed, trot_speed, run_speed);
 				} 
 		}
 
@@ -272,36 +270,36 @@ public class AnimalController : MonoBehaviour {
 
 		if (idling){
 			cur_speed = cur_speed - Time.deltaTime*0.5f;
-			Mathf.Clamp(cur_speed, 0, walk_speed);
+			cur_speed = Mathf.Clamp(cur_speed, 0, walk_speed);
 		}else
 		if (walking) {
 			if (cur_speed < walk_speed){
 				cur_speed = cur_speed + Time.deltaTime*2;
-				Mathf.Clamp(cur_speed, 0, walk_speed);
+				cur_speed = Mathf.Clamp(cur_speed, 0, walk_speed);
 			} else
 			if (cur_speed > walk_speed){
 				cur_speed = cur_speed - Time.deltaTime*1;
-				Mathf.Clamp(cur_speed, walk_speed, trot_speed);
+				cur_speed = Mathf.Clamp(cur_speed, walk_speed, trot_speed);
 			} 
 		}else
 		if (trotting){
 			if (cur_speed < trot_speed){
 				cur_speed = cur_speed + Time.deltaTime*4;
-				Mathf.Clamp(cur_speed, 0, trot_speed);
+				cur_speed = Mathf.Clamp(cur_speed, 0, trot_speed);
 			} else
 			if (cur_speed > trot_speed){
 				cur_speed = cur_speed - Time.deltaTime*5;
-				Mathf.Clamp(cur_speed, trot_speed, run_speed);
+				cur_speed = Mathf.Clamp(cur_speed, trot_speed, run_speed);
 			} 
 		}else
 		if (running){
 			if (cur_speed < run_speed){
 				cur_speed = cur_speed + Time.deltaTime*5.5f;
-				Mathf.Clamp(cur_speed, 0, run_speed);
+				cur_speed = Mathf.Clamp(cur_speed, 0, run_speed);
 			} else
 			if (cur_speed > run_speed){
 				cur_speed = cur_speed - Time.deltaTime*6.5f;
-				Mathf.Clamp(cur_speed, run_speed, run_speed+5);
+				cur_speed = Mathf.Clamp(cur_speed, run_speed, run_speed+5);
 			} 
 		}
 

@@ -79,8 +79,7 @@ public class DebugLogger : MonoBehaviour
 		type.ToString() + ": " +		
 		condition + "\r\n" + stacktrace + "\r\n";
 		
-		// For exceptions the entry is appended here and again below, so it appears twice in the
-		// file.
+		// An exception's entry is written once, before the alert is shown.
 		if(type == LogType.Exception)
 		{
 			//Write Immediately
@@ -88,6 +87,7 @@ public class DebugLogger : MonoBehaviour
 			
 			//Display Alert
 			LCS.ShowMessage("Possible Error Occured, Use Help Menu To Submit Error Report!", true);
+			return;
 		}
 		
 		//Write Data To File	

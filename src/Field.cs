@@ -643,7 +643,7 @@ public class Field : MonoBehaviour
 				{
 					field_foliage_list[i].mats[0] = invisible;
 					field_foliage_list[i].mats[1] = invisible;
-					field_foliage_list[i].mats[3] = foliage_growth_stage_1_material_alpha_blend_soybeans;					
+					field_foliage_list[i].mats[3] = foliage_growth_stage_6_material_alpha_blend_soybeans;					
 				}
 			}
 		}
@@ -799,7 +799,7 @@ public class Field : MonoBehaviour
 				{
 					field_foliage_list[i].mats[0] = invisible;
 					field_foliage_list[i].mats[1] = invisible;
-					field_foliage_list[i].mats[3] = foliage_growth_stage_1_material_alpha_discard_soybeans;					
+					field_foliage_list[i].mats[3] = foliage_growth_stage_6_material_alpha_discard_soybeans;					
 				}
 			}
 		}

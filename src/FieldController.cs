@@ -881,7 +881,7 @@ public class FieldController : MonoBehaviour
 			for(int z = 0; z < detail_height; z++)
 			{
 				new_type = (int)System.Math.Truncate(field_save_data[z, x]);
-				new_time = (field_save_data[z, x] - new_type) * 100;
+				new_time = (field_save_data[z, x] - new_type) * 10000;
 				
 				growth_time[z, x] = new_time;
 				

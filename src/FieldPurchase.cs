@@ -55,6 +55,7 @@ public class FieldPurchase : MonoBehaviour
 		if (pressed && !held && pressed)
 		{
 			held = true;
+			purchase();
 		}
 		if (held && !pressed)
 		{

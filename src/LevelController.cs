@@ -210,6 +210,7 @@ public class LevelController : MonoBehaviour {
 	public bool hunting_usa_released = false;
 	public string pullingusa_url;
 	public string huntingusa_url;
+	public string game_request_url = "http://www.studio-site.example/game_requests/farming_usa.php";
 
 	public GameObject pulling_star;
 	public GameObject pulling_usa_popup_button;
@@ -1155,7 +1156,7 @@ public class LevelController : MonoBehaviour {
 
 		int random = UnityEngine.Random.Range(0, 5);
 		if (random == 0) {
-			string url = "http://www.studio-site.example/game_requests/farming_usa.php?request=PullingUSAReleased&platform=" + platform;
+			string url = game_request_url + "?request=PullingUSAReleased&platform=" + platform;
 			WWW result = new WWW(url);
 			yield return result;
 			
@@ -1171,7 +1172,7 @@ public class LevelController : MonoBehaviour {
 				pulling_usa_button.SetActive(true);
 			}
 		} else if (random == 1) {
-			string url = "http://www.studio-site.example/game_requests/farming_usa.php?request=HuntingUSAReleased&platform=" + platform;
+			string url = game_request_url + "?request=HuntingUSAReleased&platform=" + platform;
 			WWW result = new WWW(url);
 			yield return result;
 			

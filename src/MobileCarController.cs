@@ -23,6 +23,17 @@ public class MobileCarController : CarController
     public string shiftUpButton = "ShiftUp";                                    // the name of the button used to move car into a higher gear. Set this up in the unity setup.
     public string shiftDownButton = "ShiftDown";                                // the name of the button used to move car into a lower gear. Set this up in the unity setup.
 
+    public LevelController LCS;
+    public ShiftUpButton SUBS;
+    public ShiftDownButton SDBS;
+
+    private void Start()
+    {
+        LCS = GameObject.FindGameObjectWithTag("LevelController").GetComponent<LevelController>();
+        SUBS = LCS.button_shift_up.GetComponent<ShiftUpButton>();
+        SDBS = LCS.button_shift_down.GetComponent<ShiftDownButton>();
+    }
+
     // get the inputs from all the correct axes and buttons
     protected override void GetInput(out float throttleInput, out float brakeInput, out float steerInput, out float handbrakeInput, 
         out float clutchInput, out bool startEngineInput, out int targetGear)

@@ -1,0 +1,6 @@
+// Stand-in for the billing plug-in's UnibillState (the result of initialising).
+public enum UnibillState {
+	SUCCESS,
+	SUCCESS_WITH_ERRORS,
+	CRITICAL_ERROR
+}

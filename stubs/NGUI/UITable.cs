@@ -1,0 +1,16 @@
+// Stand-in for the NGUI widget kit's UITable (plain: lays its active children out in a column).
+using UnityEngine;
+
+public class UITable : MonoBehaviour {
+	public float spacing = 40f;
+	public float padding;
+
+	public void Reposition () {
+		int i = 0;
+		foreach (Transform child in transform) {
+			if (!child.gameObject.activeSelf) continue;
+			child.localPosition = new Vector3(0f, -i * (spacing + padding), 0f);
+			i++;
+		}
+	}
+}

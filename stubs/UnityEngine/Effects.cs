@@ -1,0 +1,42 @@
+// Stand-in for UnityEngine's AudioSource, AudioListener, ParticleSystem and Animation (plain: hold their state, play nothing).
+namespace UnityEngine {
+	public class AudioSource : Behaviour {
+		public float volume = 1f;
+		public bool loop;
+		bool playing;
+
+		public bool isPlaying { get { return playing; } }
+		public void Play () { playing = true; }
+		public void Stop () { playing = false; }
+		public void Pause () { playing = false; }
+	}
+
+	public static class AudioListener {
+		public static float volume = 1f;
+	}
+
+	public class ParticleSystem : Component {
+		public float emissionRate = 10f;
+		public bool enableEmission = true;
+		bool playing, paused;
+
+		public bool isPlaying { get { return playing; } }
+		public bool isPaused { get { return paused; } }
+		public bool isStopped { get { return !playing && !paused; } }
+		public void Play () { playing = true; paused = false; }
+		public void Stop () { playing = false; paused = false; }
+		public void Pause () { if (playing) { playing = false; paused = true; } }
+	}
+
+	public class Animation : Behaviour {
+		// Name of the playing clip, null when none plays.
+		public string clip;
+
+		public bool isPlaying { get { return clip != null; } }
+		public bool IsPlaying (string name) { return clip == name; }
+		public bool Play (string name) { clip = name; return true; }
+		public void CrossFade (string name) { clip = name; }
+		public void CrossFade (string name, float fadeLength) { clip = name; }
+		public void Stop () { clip = null; }
+	}
+}

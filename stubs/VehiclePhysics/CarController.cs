@@ -1,0 +1,30 @@
+// Stand-in for the vehicle-physics plug-in's CarController (plain: reads its subclass's input each frame and drives the Drivetrain).
+using UnityEngine;
+
+public abstract class CarController : MonoBehaviour {
+	public Drivetrain drivetrain;
+
+	// Subclasses declare their own Start, so the set-up is done here.
+	void Awake () {
+		drivetrain = GetComponent<Drivetrain>();
+	}
+
+	protected abstract void GetInput (out float throttleInput, out float brakeInput, out float steerInput, out float handbrakeInput,
+		out float clutchInput, out bool startEngineInput, out int targetGear);
+
+	void Update () {
+		if (drivetrain == null) drivetrain = GetComponent<Drivetrain>();
+		if (drivetrain == null) return;
+		float throttle, brake, steer, handbrake, clutch;
+		bool startEngine;
+		int targetGear;
+		GetInput(out throttle, out brake, out steer, out handbrake, out clutch, out startEngine, out targetGear);
+		drivetrain.throttle = Mathf.Clamp01(throttle);
+		drivetrain.brake = Mathf.Clamp01(Mathf.Max(brake, handbrake));
+		drivetrain.steer = Mathf.Clamp(steer, -1f, 1f);
+		// The subclasses pass the current gear when no shift is asked for.
+		if (targetGear != drivetrain.gear) {
+			drivetrain.gear = Mathf.Clamp(targetGear, 0, drivetrain.topSpeeds.Length - 1);
+		}
+	}
+}
