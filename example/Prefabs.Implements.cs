@@ -228,7 +228,7 @@ public static partial class Prefabs {
 		hc.baler_wagon_wheel1 = Kit.Obj("wagon_wheel_1", t, new Vector3(-0.6f, 0, -2.2f)).transform;
 		hc.baler_wagon_wheel2 = Kit.Obj("wagon_wheel_2", t, new Vector3(0.6f, 0, -2.2f)).transform;
 		hc.baler_sound = Kit.Add<AudioSource>(go);
-		Trigger("haywagon_trigger", t, new Vector3(-1f, 1f, -3.5f), new Vector3(3f, 2f, 4f));
+		Trigger("haywagon_trigger", t, new Vector3(-1f, 1f, -3f), new Vector3(2.6f, 2f, 5f));
 		Kit.Add<CharacterJoint>(go);
 		t.rotation = Quaternion.Euler(0, 90, 0);
 		return go;

@@ -138,6 +138,8 @@ public static partial class Scene {
 		}
 		terrain.terrainData.SetAlphamaps(0, 0, paint);
 		FieldController fc = Kit.Add<FieldController>(go);
+		// Until its first map upload takes LevelController.field_growth_speed, a field grows at this pace
+		fc.growth_stage_time = 360;
 		Kit.Add<SaveField>(go).field_number = number;
 		return fc;
 	}
