@@ -120,13 +120,14 @@ public static partial class Prefabs {
 	}
 
 	// The trigger on the root is HeaderTrailer's zone (it names the root as the active header trailer).
-	// A loaded header lies across the deck, its back on header_alignment.
+	// A loaded header lies across the deck, its back on header_alignment, at hitch height (0.1 up, as a
+	// combine's hitch) so the combine can take it again.
 	static GameObject HeaderTransport () {
 		GameObject go = Implement("header_trailer", 2000, Vector3.zero);
 		Kit.Box(go, new Vector3(0, 1.5f, 0), new Vector3(5f, 3f, 11f), true);
 		TrailerControls tc = Trailer(go, new Vector3(0, 0, 5f), -1f);
 		tc.is_headertrailer = true;
-		tc.header_alignment = Kit.Obj("header_alignment", go.transform, new Vector3(-1.5f, 1f, 0));
+		tc.header_alignment = Kit.Obj("header_alignment", go.transform, new Vector3(-1.5f, 0.1f, 0));
 		Kit.Add<HeaderTrailer>(go);
 		return go;
 	}

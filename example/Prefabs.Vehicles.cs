@@ -109,7 +109,8 @@ public static partial class Prefabs {
 		tc.camera1 = cams[0];
 		tc.camera2 = cams[1];
 		tc.camera3 = cams[2];
-		tc.door = Door(go.transform, new Vector3(1f, 0.5f, cab.z));
+		// At mid-body (not at the cab, 2.2 forward on the sprayer), so `walk` lands within the door's 2 m.
+		tc.door = Door(go.transform, new Vector3(1f, 0.5f, 0));
 		tc.door_exit = go.transform.Find("door_exit").gameObject;
 		tc.steering_wheel = Kit.Obj("steering_wheel", go.transform, cab + new Vector3(0, -0.3f, 0.4f)).transform;
 		tc.wheels = CarWheels(go.transform, wheel_x, front, rear, r_front, r_rear);

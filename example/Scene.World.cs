@@ -12,6 +12,8 @@
 //   field2_sign             (98, 0, 58)      FieldPurchase field2_purchase at (99, 0, 58)
 //   field3_sign             (158, 0, -2)     FieldPurchase field3_purchase at (159, 0, -2)
 //   plant_field             (160, 0, 120)    Field: section_0, section_1 of 8 x 8 plants, to (178, 0, 128)
+//   tree, tree_billboard    (-20, 0, 20)     TreeToBillboard, only when started from a folder holding
+//                           Assets/Imports/Models/Scenery/Trees (it writes tree.png there)
 //   barn                    (-40, 0, 60)     LivestockController; livestock_menu_marker (-39, 0, 60);
 //                           livestock_menu (under UI Root) with its labels and FeedCows/FeedSheep/FeedPigs
 //   livestock_yard          (-25, 0, 60)     LivestockYard trigger 10 x 10 (buy, sell animals)
@@ -47,6 +49,13 @@ public static partial class Scene {
 		MakeFieldPurchase("field2", new Vector3(98, 0, 58), true, false, 10000);
 		MakeFieldPurchase("field3", new Vector3(158, 0, -2), false, true, 20000);
 		MakePlantField(new Vector3(160, 0, 120));
+		// The billboard tool writes its PNG under the working directory's Assets/Imports/Models/Scenery/Trees
+		// (the game project's folder), so the scene holds it only when started from such a folder.
+		if (System.IO.Directory.Exists("Assets/Imports/Models/Scenery/Trees")) {
+			GameObject tree = Kit.Obj("tree", null, new Vector3(-20, 0, 20));
+			Kit.Add<MeshRenderer>(tree).localBounds = new Bounds(new Vector3(0, 4, 0), new Vector3(4, 8, 4));
+			Kit.Add<TreeToBillboard>(Kit.Obj("tree_billboard", null, Vector3.zero)).objectToRender = tree;
+		}
 
 		// Barn
 		GameObject barn = Kit.Obj("barn", null, new Vector3(-40, 0, 60));

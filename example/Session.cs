@@ -149,6 +149,8 @@ public class Session {
 		s.Append("gear: " + Text(lcs.label_gear_script) + "\n");
 		s.Append("fuel: " + Text(lcs.label_gas_script) + "\n");
 		s.Append("storage: " + Text(lcs.label_storage_script) + "\n");
+		GameObject fps = GameObject.Find("FPSLabel");
+		s.Append("fps: " + (fps == null ? "" : Text(fps.GetComponent<UILabel>())) + "\n");
 
 		List<GameObject> buttons = new List<GameObject>();
 		foreach (FieldInfo f in typeof(LevelController).GetFields()) {
@@ -160,6 +162,7 @@ public class Session {
 			if (table != null) foreach (ActionButton b in table.GetComponentsInChildren<ActionButton>()) buttons.Add(b.gameObject);
 		}
 		if (lcs.dealership_panel != null) foreach (DealershipButton b in lcs.dealership_panel.GetComponentsInChildren<DealershipButton>()) buttons.Add(b.gameObject);
+		foreach (string n in new string[] { "EnterVehicleButton", "CameraButton", "ActionButton" }) buttons.Add(GameObject.Find(n));
 		s.Append("buttons: " + Names(buttons) + "\n");
 
 		s.Append("panels: " + Names(new List<GameObject> { lcs.settings_menu, lcs.vehicle_panel, lcs.special_actions_panel,

@@ -102,12 +102,6 @@ public class GameServer {
 			e.Cancel = true;
 			done.Set();
 		};
-		Thread input = new Thread(delegate () {
-			while (Console.In.ReadLine() != null) { }
-			done.Set();
-		});
-		input.IsBackground = true;
-		input.Start();
 		done.WaitOne();
 		server.Stop();
 	}

@@ -43,6 +43,7 @@ namespace UnityEngine {
 			acceleration = Vector3.zero;
 			joystickNames = new string[0];
 			Time.Reset();
+			DeviceSettings.Reset();
 			fixed_time = 0;
 			PlayerPrefs.prefs.Clear();
 		}

@@ -2,8 +2,10 @@
 namespace UnityEngine {
 	public class Renderer : Component {
 		public bool enabled = true;
-		// The stand-in has no culling.
-		public bool isVisible = true;
+		// No culling: a renderer is seen while it is enabled on an active object.
+		public bool isVisible {
+			get { return enabled && go != null && go.activeInHierarchy; }
+		}
 		// Size of the drawn mesh in the object's own space; `bounds` is built from it.
 		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
 		Material[] mats = new Material[0];
