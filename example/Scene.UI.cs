@@ -115,9 +115,16 @@ public static partial class Scene {
 		lcs.IAP_menu = Panel("IAPMenu", ui, false);
 		lcs.IAP_menu_script = Kit.Add<IAP>(lcs.IAP_menu);
 		lcs.IAP_menu_script.money_label = Label("MoneyLabel", lcs.IAP_menu.transform);
+		Activate("CloseIAP", lcs.IAP_menu.transform, lcs.IAP_menu, false);
 
 		lcs.start_panel = Panel("StartPanel", ui, false);
+		// Help: opened from the HUD; its submit button sends the error report (DebugLogger.SubmitLog).
 		lcs.help_panel = Panel("HelpPanel", ui, false);
+		Activate("Help", ui, lcs.help_panel, true);
+		Activate("CloseHelp", lcs.help_panel.transform, lcs.help_panel, false);
+		UIButtonMessage submit = Kit.Add<UIButtonMessage>(Kit.Obj("SubmitReport", lcs.help_panel.transform, Vector3.zero));
+		submit.target = lcs.debug_logger.gameObject;
+		submit.functionName = "SubmitLog";
 
 		Transform gm = Panel("GrainMarketPanel", ui, false).transform;
 		lcs.grainmarket_panel = gm.gameObject;
@@ -127,6 +134,7 @@ public static partial class Scene {
 
 		// Companion-game notices: shown from the game server's answer, the popup near pulling_star.
 		lcs.fusa2_panel = Panel("sequel_panel", ui, false);
+		Activate("CloseSequel", lcs.fusa2_panel.transform, lcs.fusa2_panel, false);
 		lcs.fusa_2_button = Panel("sequel_button", ui, false);
 		lcs.pulling_usa_button = Panel("pulling_button", ui, false);
 		lcs.hunting_usa_button = Panel("hunting_button", ui, false);
@@ -143,6 +151,12 @@ public static partial class Scene {
 		GameObject go = Panel(action, parent, active);
 		Kit.Add<ActionButton>(go).action = action;
 		return go;
+	}
+
+	static void Activate (string name, Transform parent, GameObject target, bool state) {
+		UIButtonActivate b = Kit.Add<UIButtonActivate>(Kit.Obj(name, parent, Vector3.zero));
+		b.target = target;
+		b.state = state;
 	}
 
 	static UILabel Label (string name, Transform parent) {

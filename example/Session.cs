@@ -162,7 +162,7 @@ public class Session {
 			if (table != null) foreach (ActionButton b in table.GetComponentsInChildren<ActionButton>()) buttons.Add(b.gameObject);
 		}
 		if (lcs.dealership_panel != null) foreach (DealershipButton b in lcs.dealership_panel.GetComponentsInChildren<DealershipButton>()) buttons.Add(b.gameObject);
-		foreach (string n in new string[] { "EnterVehicleButton", "CameraButton", "ActionButton" }) buttons.Add(GameObject.Find(n));
+		foreach (string n in new string[] { "EnterVehicleButton", "CameraButton", "ActionButton", "Help", "SubmitReport", "CloseHelp", "CloseIAP", "CloseSequel" }) buttons.Add(GameObject.Find(n));
 		s.Append("buttons: " + Names(buttons) + "\n");
 
 		s.Append("panels: " + Names(new List<GameObject> { lcs.settings_menu, lcs.vehicle_panel, lcs.special_actions_panel,

@@ -98,7 +98,8 @@ public class ServerTests : IDisposable {
 		Session s = Play.NewGame();
 		Assert.Equal("1.2", PlayerPrefs.GetString("version"));
 		Assert.Equal(8, PlayerPrefs.GetString("debug_id").Length);
-		string text = Submitted(s, () => s.LCS.debug_logger.SubmitLog());
+		// The help panel's submit button calls SubmitLog.
+		string text = Submitted(s, () => Play.Run(s, "press Help", "press SubmitReport"));
 		Assert.Contains("Brand New Install", text);
 	}
 
