@@ -26,9 +26,6 @@ public static class Unibiller {
 	}
 
 	// The store is never reached, so nothing comes of it.
-	public static void initiatePurchase (string id) {
-	}
-
 	// For tests: the store reports a completed purchase.
 	public static void CompletePurchaseForTest (string id) {
 		int n;

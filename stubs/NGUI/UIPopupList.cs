@@ -1,8 +1,6 @@
-// Stand-in for the NGUI widget kit's UIPopupList (plain: holds its items and the selected one).
-using System.Collections.Generic;
+// Stand-in for the NGUI widget kit's UIPopupList (plain: holds the selected item).
 using UnityEngine;
 
 public class UIPopupList : MonoBehaviour {
-	public List<string> items = new List<string>();
 	public string selection = "";
 }

@@ -8,7 +8,6 @@ namespace UnityEngine {
 		public bool isPlaying { get { return playing; } }
 		public void Play () { playing = true; }
 		public void Stop () { playing = false; }
-		public void Pause () { playing = false; }
 	}
 
 	public static class AudioListener {
@@ -18,14 +17,12 @@ namespace UnityEngine {
 	public class ParticleSystem : Component {
 		public float emissionRate = 10f;
 		public bool enableEmission = true;
-		bool playing, paused;
+		bool playing;
 
 		public bool isPlaying { get { return playing; } }
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing && !paused; } }
-		public void Play () { playing = true; paused = false; }
-		public void Stop () { playing = false; paused = false; }
-		public void Pause () { if (playing) { playing = false; paused = true; } }
+		public bool isStopped { get { return !playing; } }
+		public void Play () { playing = true; }
+		public void Stop () { playing = false; }
 	}
 
 	public class Animation : Behaviour {

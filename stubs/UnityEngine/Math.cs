@@ -189,8 +189,6 @@ namespace UnityEngine {
 		public const float PI = (float)System.Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 
 		public static float Clamp (float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		public static int Clamp (int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
@@ -207,30 +205,22 @@ namespace UnityEngine {
 		public static float Min (params float[] v) { float m = v.Length > 0 ? v[0] : 0f; foreach (float f in v) if (f < m) m = f; return m; }
 		public static int Min (params int[] v) { int m = v.Length > 0 ? v[0] : 0; foreach (int f in v) if (f < m) m = f; return m; }
 		public static int CeilToInt (float v) { return (int)System.Math.Ceiling(v); }
-		public static int FloorToInt (float v) { return (int)System.Math.Floor(v); }
 		public static int RoundToInt (float v) { return (int)System.Math.Round(v); }
 		public static float Round (float v) { return (float)System.Math.Round(v); }
 		public static float Sqrt (float v) { return (float)System.Math.Sqrt(v); }
 		public static float Sin (float v) { return (float)System.Math.Sin(v); }
 		public static float Cos (float v) { return (float)System.Math.Cos(v); }
-		public static float Tan (float v) { return (float)System.Math.Tan(v); }
 		public static float Atan2 (float y, float x) { return (float)System.Math.Atan2(y, x); }
 		public static float Acos (float v) { return (float)System.Math.Acos(v); }
 		public static float Asin (float v) { return (float)System.Math.Asin(v); }
-		public static float Pow (float v, float p) { return (float)System.Math.Pow(v, p); }
 		public static float Sign (float v) { return v >= 0f ? 1f : -1f; }
-		public static bool Approximately (float a, float b) {
-			return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-		}
+
 		public static float MoveTowards (float current, float target, float maxDelta) {
 			if (Abs(target - current) <= maxDelta) return target;
 			return current + Sign(target - current) * maxDelta;
 		}
 		public static float Repeat (float t, float length) { return Clamp(t - (float)System.Math.Floor(t / length) * length, 0f, length); }
-		public static float DeltaAngle (float current, float target) {
-			float d = Repeat(target - current, 360f);
-			return d > 180f ? d - 360f : d;
-		}
+
 	}
 
 	public static class Random {
@@ -253,11 +243,6 @@ namespace UnityEngine {
 		public Color (float r, float g, float b) { this.r = r; this.g = g; this.b = b; this.a = 1f; }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 		public static bool operator == (Color x, Color y) {
 			float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
 			return dr * dr + dg * dg + db * db + da * da < 1e-10f;
@@ -282,27 +267,12 @@ namespace UnityEngine {
 		public Vector3 min { get { return _center - _extents; } }
 		public Vector3 max { get { return _center + _extents; } }
 
-		public void Encapsulate (Vector3 p) {
-			Vector3 lo = min, hi = max;
-			lo = new Vector3(Mathf.Min(lo.x, p.x), Mathf.Min(lo.y, p.y), Mathf.Min(lo.z, p.z));
-			hi = new Vector3(Mathf.Max(hi.x, p.x), Mathf.Max(hi.y, p.y), Mathf.Max(hi.z, p.z));
-			_center = (lo + hi) * 0.5f;
-			_extents = (hi - lo) * 0.5f;
-		}
-		public bool Intersects (Bounds o) {
-			Vector3 a = min, b = max, c = o.min, d = o.max;
-			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-		}
+
+
 		public bool Contains (Vector3 p) {
 			Vector3 a = min, b = max;
 			return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
 		}
-		public float SqrDistance (Vector3 p) {
-			Vector3 a = min, b = max;
-			float dx = Mathf.Max(a.x - p.x, 0f, p.x - b.x);
-			float dy = Mathf.Max(a.y - p.y, 0f, p.y - b.y);
-			float dz = Mathf.Max(a.z - p.z, 0f, p.z - b.z);
-			return dx * dx + dy * dy + dz * dz;
-		}
+
 	}
 }

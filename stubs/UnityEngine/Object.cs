@@ -16,10 +16,6 @@ namespace UnityEngine {
 			set { Component c = this as Component; if (c != null) c.gameObject.m_name = value; else m_name = value; }
 		}
 
-		public int GetInstanceID () {
-			return id;
-		}
-
 		public override string ToString () {
 			return name + " (" + GetType().FullName + ")";
 		}

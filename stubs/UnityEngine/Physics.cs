@@ -18,7 +18,6 @@ namespace UnityEngine {
 		public bool isKinematic;
 		public RigidbodyInterpolation interpolation;
 		public float mass = 1;
-		public Vector3 velocity;
 	}
 
 	public class Collider : Component {
@@ -109,7 +108,6 @@ namespace UnityEngine {
 		public SoftJointLimit lowTwistLimit;
 		public SoftJointLimit highTwistLimit;
 		public SoftJointLimit swing1Limit;
-		public SoftJointLimit swing2Limit;
 	}
 
 	public struct LayerMask {

@@ -52,18 +52,10 @@ namespace UnityEngine {
 	}
 
 	public class Material : Object {
-		public Color color = Color.white;
-		public Texture mainTexture;
 		System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
 
 		public Material (string name) {
 			this.name = name;
-		}
-		public Material (Material source) {
-			name = source.name;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			floats = new System.Collections.Generic.Dictionary<string, float>(source.floats);
 		}
 		public void SetFloat (string propertyName, float value) {
 			floats[propertyName] = value;
@@ -84,7 +76,6 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
-		public float fieldOfView = 60f;
 		public float depth;
 		public bool orthographic;
 		public float orthographicSize = 5f;

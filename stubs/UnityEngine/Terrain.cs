@@ -25,7 +25,6 @@ namespace UnityEngine {
 
 		public int detailWidth { get { return detail_res; } }
 		public int detailHeight { get { return detail_res; } }
-		public int detailLayerCount { get { return details.Length; } }
 		public int alphamapWidth { get { return alpha_res; } }
 		public int alphamapHeight { get { return alpha_res; } }
 		public int alphamapLayers { get { return alpha_layers; } }
