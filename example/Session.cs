@@ -32,13 +32,22 @@ public class Session {
 		thumb_x = 0;
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		if (!string.IsNullOrEmpty(server)) {
-			lcs.game_request_url = server + "game_requests/farming_usa.php";
-			if (lcs.debug_logger != null) lcs.debug_logger.postURL = server + "game_requests/farming_usa_bugreporter.php";
+			lcs.game_request_url = Rehost(lcs.game_request_url, new Uri(server));
+			if (lcs.debug_logger != null) lcs.debug_logger.postURL = Rehost(lcs.debug_logger.postURL, new Uri(server));
 		}
 		EngineHost.Frame();
 		Watch();
 		if (!lcs.CheckConvertSave()) lcs.LoadGame();
 		lcs.game_loaded = true;
+	}
+
+	// The game's own address with the server's scheme, host and port.
+	static string Rehost (string url, Uri server) {
+		UriBuilder b = new UriBuilder(url);
+		b.Scheme = server.Scheme;
+		b.Host = server.Host;
+		b.Port = server.Port;
+		return b.Uri.AbsoluteUri;
 	}
 
 	void Frame () {

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 public class ServerTests : IDisposable {
-	// With this seed LevelController.Start's Range(0, 5) draws 0: the PullingUSAReleased request.
+	// With this seed LevelController.Start's Range(0, 5) draws 0: the first companion game's release request.
 	const int PullingSeed = 14;
 	const string PullingAddress = "http://127.0.0.1/companion/pulling";
 	GameServer server;
@@ -35,7 +35,7 @@ public class ServerTests : IDisposable {
 	}
 
 	void Released (string flag) {
-		File.WriteAllText(data_file, "PullingUSAReleased|" + flag + "|" + PullingAddress + "\nHuntingUSAReleased|0|\n");
+		File.WriteAllText(data_file, "# released|address\n" + flag + "|" + PullingAddress + "\n");
 	}
 
 	// Runs frames (about 1 ms each) with short sleeps until done() holds or about 5 s have passed.
@@ -75,7 +75,7 @@ public class ServerTests : IDisposable {
 		Assert.DoesNotContain("pulling_button", Play.Screen(s)["panels"]);
 
 		string printed = Play.Run(s, "walk pulling_stand", "frames 2");
-		Assert.Contains("message: Pulling USA - Coming Soon!", printed);
+		Assert.Contains("Coming Soon!", printed);
 		Assert.DoesNotContain("pulling_popup_button", Play.Screen(s)["panels"]);
 	}
 

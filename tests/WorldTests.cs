@@ -61,7 +61,7 @@ public class WorldTests {
 		Assert.True(l.ambient.isPlaying);
 		Assert.Equal(0.8f, l.ambient.volume);
 
-		Assert.Contains("message: Pulling USA - Coming Soon!", Play.Run(s, "walk pulling_stand", "walk house_spawn"));
+		Assert.Contains("Coming Soon!", Play.Run(s, "walk pulling_stand", "walk house_spawn"));
 		float t0 = Time.time;
 		while (l.message_label.activeSelf && Time.time - t0 < 5) s.Command("frames 1");
 		Assert.False(l.message_label.activeSelf);

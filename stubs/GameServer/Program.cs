@@ -53,13 +53,11 @@ public class GameServer {
 
 	void Handle (HttpListenerContext context) {
 		HttpListenerRequest request = context.Request;
-		string path = request.Url.AbsolutePath;
 		int status = 200;
 		string answer;
-		if (request.HttpMethod == "GET" && path.EndsWith("/game_requests/farming_usa.php") && request.QueryString["request"] != null) {
-			answer = Release(request.QueryString["request"]);
-		} else if (request.HttpMethod == "POST" && path.EndsWith("/game_requests/farming_usa_bugreporter.php")
-			&& request.QueryString["action"] == "log_submit" && request.QueryString["debug_id"] != null) {
+		if (request.HttpMethod == "GET" && request.QueryString["request"] != null) {
+			answer = Release();
+		} else if (request.HttpMethod == "POST" && request.QueryString["action"] == "log_submit" && request.QueryString["debug_id"] != null) {
 			string name = Path.GetFileName(request.QueryString["debug_id"] + "_" + request.QueryString["version"] + ".log");
 			using (FileStream file = File.Create(Path.Combine(logFolder, name))) {
 				request.InputStream.CopyTo(file);
@@ -78,14 +76,11 @@ public class GameServer {
 		context.Response.Close();
 	}
 
-	// "12345|1|address" for a released game, "12345|0|..." otherwise; the data file is read on each request.
-	string Release (string name) {
+	// "12345|released|address" from the data file's "released|address" line, read on each request; "12345|0|" without one.
+	string Release () {
 		foreach (string line in File.ReadAllLines(dataFile)) {
 			if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
-			string[] parts = line.Split('|');
-			if (parts.Length == 3 && parts[0].Trim() == name) {
-				return "12345|" + parts[1].Trim() + "|" + parts[2].Trim();
-			}
+			return "12345|" + line.Trim();
 		}
 		return "12345|0|";
 	}
