@@ -36,7 +36,7 @@ public static partial class Scene {
 	static void BuildWorld () {
 		Transform ui = lcs.label_money.transform.parent;
 		GameObject ground = Kit.Obj("ground_mesh", null, new Vector3(0, -0.5f, 0));
-		Kit.Box(ground, Vector3.zero, new Vector3(1000, 1, 1000), false);
+		EngineHost.groundHeight = Kit.Box(ground, Vector3.zero, new Vector3(1000, 1, 1000), false).bounds.max.y;
 		ground.layer = 0;
 
 		// Fields

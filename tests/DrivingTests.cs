@@ -98,16 +98,20 @@ public class DrivingTests {
 	[Fact]
 	public void HitchFollowAndUnhitch () {
 		Session s = Play.NewGame();
+		// Each entry lifts the tractor 0.1; driven, it settles back on its wheels.
+		for (int i = 0; i < 4; i++) Play.Run(s, "walk CASEIH956XL", "press VehicleEnter", "press ActionButton", "press VehicleExit");
 		Play.Run(s, "walk CASEIH956XL", "press VehicleEnter");
 		GameObject tractor = s.LCS.vehicle_driving;
 		GameObject cultivator = GameObject.Find("IH_cultivator_small");
 		// Heading west along the front of the lot's implements, past the grain wagon, toward the cultivator's hitch.
-		Place(tractor, new Vector3(-60, 0.6f, -17.2f), 270);
+		Place(tractor, new Vector3(-60, tractor.transform.position.y, -17.2f), 270);
 		CreepUntil(s, s.LCS.button_attachimplement);
 		Assert.True(Play.HasButton(s, "AttachImplement"));
 		Play.Run(s, "press AttachImplement");
 		Assert.Same(cultivator, s.LCS.implement_attached);
 		Assert.False(Play.HasButton(s, "AttachImplement"));
+		Assert.InRange(tractor.transform.position.y, 0.45f, 0.55f);
+		Assert.InRange(cultivator.transform.position.y, 0.45f, 0.55f);
 
 		Transform hitch = tractor.transform.Find("hitch");
 		Transform impl_hitch = cultivator.transform.Find("hitch");
@@ -150,6 +154,15 @@ public class DrivingTests {
 		Assert.True(tractor.GetComponent<FixedJoint>() == null);
 		Assert.False(Play.HasButton(s, "DetachFromTrailer"));
 		Assert.True(Play.HasButton(s, "AttachToTrailer"));
+
+		// Loaded again and left on the trailer, it rides along when the F250 tows the trailer away.
+		Play.Run(s, "press AttachToTrailer", "press ActionButton", "press VehicleExit", "walk F250", "press VehicleEnter");
+		GameObject truck = s.LCS.vehicle_driving;
+		Vector3 from = tractor.transform.position, load = from - trailer.transform.position;
+		Place(truck, trailer.transform.Find("hitch").position - truck.transform.Find("gooseneck_hitch").localPosition, 0);
+		Play.Run(s, "frames 10", "press AttachImplement", "press ShiftUpButton", "stick 0 1", "frames 60", "stick 0 0", "frames 5");
+		Assert.True(tractor.transform.position.z > from.z + 2f);
+		Assert.True(Vector3.Distance(load, tractor.transform.position - trailer.transform.position) < 0.2f);
 	}
 
 	[Fact]

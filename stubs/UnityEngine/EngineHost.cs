@@ -22,6 +22,8 @@ namespace UnityEngine {
 		internal static HashSet<string> buttons_down = new HashSet<string>();
 		public static Vector3 acceleration;
 		public static string[] joystickNames = new string[0];
+		// The height of the scene's ground, where a driven car's wheels rest.
+		public static float groundHeight;
 
 		public static int frameCount {
 			get { return Time.frame; }

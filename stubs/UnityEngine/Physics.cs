@@ -71,6 +71,7 @@ namespace UnityEngine {
 		Rigidbody body;
 		Vector3 rel_position;
 		Quaternion rel_rotation;
+		Vector3 own_last, body_last;
 		public Vector3 anchor;
 		public Vector3 axis = Vector3.right;
 
@@ -82,21 +83,34 @@ namespace UnityEngine {
 				Quaternion inv = Quaternion.Inverse(transform.rotation);
 				rel_position = inv * (value.transform.position - transform.position);
 				rel_rotation = inv * value.transform.rotation;
+				own_last = transform.position;
+				body_last = value.transform.position;
 			}
 		}
 
-		// the connected body keeps the pose it had relative to this joint's object when it was connected
+		// The two bodies keep the pose they had relative to each other when connected: the connected body
+		// follows this joint's object, unless only the connected body was moved since the last step; then
+		// this object follows it, when it is neither frozen nor kinematic.
 		internal void Carry () {
 			Rigidbody b = body;
 			if (b == null || b.isKinematic || !b.gameObject.activeInHierarchy) return;
-			RigidbodyConstraints c = b.constraints;
 			Transform bt = b.transform;
-			Vector3 old = bt.position;
-			Vector3 p = transform.position + transform.rotation * rel_position;
-			bt.position = new Vector3((c & RigidbodyConstraints.FreezePositionX) != 0 ? old.x : p.x,
-				(c & RigidbodyConstraints.FreezePositionY) != 0 ? old.y : p.y,
-				(c & RigidbodyConstraints.FreezePositionZ) != 0 ? old.z : p.z);
-			if ((c & RigidbodyConstraints.FreezeRotation) != RigidbodyConstraints.FreezeRotation) bt.rotation = transform.rotation * rel_rotation;
+			Rigidbody own = GetComponent<Rigidbody>();
+			if (transform.position == own_last && bt.position != body_last && own != null && !own.isKinematic
+				&& (own.constraints & RigidbodyConstraints.FreezePosition) == 0) {
+				transform.rotation = bt.rotation * Quaternion.Inverse(rel_rotation);
+				transform.position = bt.position - transform.rotation * rel_position;
+			} else {
+				RigidbodyConstraints c = b.constraints;
+				Vector3 old = bt.position;
+				Vector3 p = transform.position + transform.rotation * rel_position;
+				bt.position = new Vector3((c & RigidbodyConstraints.FreezePositionX) != 0 ? old.x : p.x,
+					(c & RigidbodyConstraints.FreezePositionY) != 0 ? old.y : p.y,
+					(c & RigidbodyConstraints.FreezePositionZ) != 0 ? old.z : p.z);
+				if ((c & RigidbodyConstraints.FreezeRotation) != RigidbodyConstraints.FreezeRotation) bt.rotation = transform.rotation * rel_rotation;
+			}
+			own_last = transform.position;
+			body_last = bt.position;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for the vehicle-physics plug-in's CarController (plain: reads its subclass's input each frame and drives the Drivetrain).
+// Stand-in for the vehicle-physics plug-in's CarController (plain: reads its subclass's input each frame, drives the Drivetrain and rests the car on the ground).
 using UnityEngine;
 
 public abstract class CarController : MonoBehaviour {
@@ -26,5 +26,9 @@ public abstract class CarController : MonoBehaviour {
 		if (targetGear != drivetrain.gear) {
 			drivetrain.gear = Mathf.Clamp(targetGear, 0, drivetrain.topSpeeds.Length - 1);
 		}
+		// Gravity: the driven car rests with its lowest wheel on the ground.
+		float lowest = float.MaxValue;
+		foreach (Wheel w in GetComponentsInChildren<Wheel>()) lowest = Mathf.Min(lowest, w.transform.position.y - w.radius);
+		if (lowest < float.MaxValue) transform.position = transform.position + new Vector3(0, EngineHost.groundHeight - lowest, 0);
 	}
 }
