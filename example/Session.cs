@@ -1,6 +1,7 @@
 // The start: builds the scene, runs frames and takes a player's commands (see DESIGN.md "The start").
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -25,7 +26,7 @@ public class Session {
 		Started();
 	}
 
-	// A scene was just built: point it at the server, let it start, then the Play step.
+	// A scene was just built: point it at the server, let it start, then the Play step and the frame that shows it.
 	void Started () {
 		lcs = Scene.lcs;
 		stick_pressed = false;
@@ -39,6 +40,8 @@ public class Session {
 		Watch();
 		if (!lcs.CheckConvertSave()) lcs.LoadGame();
 		lcs.game_loaded = true;
+		Watch();
+		Frame();
 	}
 
 	// The game's own address with the server's scheme, host and port.
@@ -97,6 +100,12 @@ public class Session {
 		} else if (cmd == "axis") {
 			EngineHost.SetAxis(arg, Num(w[2]));
 			Frame();
+		} else if (cmd == "key") {
+			EngineHost.PressButton(arg);
+			Frame();
+		} else if (cmd == "gamepad") {
+			EngineHost.joystickNames = arg == "on" ? new string[] { "Gamepad" } : new string[0];
+			Frame();
 		} else if (Array.IndexOf(new string[] { "press", "hold", "walk", "slide", "toggle", "choose" }, cmd) < 0) {
 			output.Append("unknown command " + cmd + "\n");
 		} else {
@@ -109,7 +118,7 @@ public class Session {
 				go.SendMessage("OnPress", false);
 				Frame();
 			} else if (cmd == "walk") {
-				Vector3 p = go.transform.position + new Vector3(2, 0, 0);
+				Vector3 p = go.transform.position + go.transform.right * 2;
 				lcs.player.transform.position = new Vector3(p.x, Mathf.Max(p.y, 1f), p.z);
 				Frame();
 			} else if (cmd == "slide") {
@@ -153,54 +162,25 @@ public class Session {
 
 	public string Show () {
 		StringBuilder s = new StringBuilder();
-		s.Append("money: " + Text(lcs.label_money_script) + "\n");
-		s.Append("speed: " + Text(lcs.label_speed_script) + "\n");
-		s.Append("gear: " + Text(lcs.label_gear_script) + "\n");
-		s.Append("fuel: " + Text(lcs.label_gas_script) + "\n");
-		s.Append("storage: " + Text(lcs.label_storage_script) + "\n");
-		GameObject fps = GameObject.Find("FPSLabel");
-		s.Append("fps: " + (fps == null ? "" : Text(fps.GetComponent<UILabel>())) + "\n");
-
+		GameObject me = lcs.inside_vehicle ? lcs.vehicle_driving : lcs.player;
+		Vector3 at = me.transform.position;
+		s.Append(string.Format(CultureInfo.InvariantCulture, "at: {0} ({1:0.0}, {2:0.0}, {3:0.0}) heading {4:0}\n", me.name, at.x, at.y, at.z, me.transform.eulerAngles.y));
+		// Every shown label, and every object that takes a touch (OnPress).
 		List<GameObject> buttons = new List<GameObject>();
-		foreach (FieldInfo f in typeof(LevelController).GetFields()) {
-			if (f.FieldType == typeof(GameObject) && f.Name.StartsWith("button_")) buttons.Add((GameObject)f.GetValue(lcs));
+		foreach (MonoBehaviour b in GameObject.FindObjectsOfType<MonoBehaviour>()) {
+			if (b is UILabel && b.gameObject.activeInHierarchy) s.Append("label " + b.name + ": " + ((UILabel)b).text + "\n");
+			if (b.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) buttons.Add(b.gameObject);
 		}
-		if (lcs.vehicle_buttons != null) buttons.AddRange(lcs.vehicle_buttons);
-		ActionButtonController abc = lcs.action_button_controller.GetComponent<ActionButtonController>();
-		foreach (GameObject table in new GameObject[] { abc.action_button_table, abc.special_action_table }) {
-			if (table != null) foreach (ActionButton b in table.GetComponentsInChildren<ActionButton>()) buttons.Add(b.gameObject);
-		}
-		if (lcs.dealership_panel != null) foreach (DealershipButton b in lcs.dealership_panel.GetComponentsInChildren<DealershipButton>()) buttons.Add(b.gameObject);
-		foreach (string n in new string[] { "EnterVehicleButton", "CameraButton", "ActionButton", "Help", "SubmitReport", "CloseHelp", "CloseIAP", "CloseSequel" }) buttons.Add(GameObject.Find(n));
 		s.Append("buttons: " + Names(buttons) + "\n");
 
 		s.Append("panels: " + Names(new List<GameObject> { lcs.settings_menu, lcs.vehicle_panel, lcs.special_actions_panel,
 			lcs.dealership_panel, lcs.animal_panel, lcs.IAP_menu, lcs.start_panel, lcs.help_panel, lcs.grainmarket_panel,
 			lcs.fusa2_panel, lcs.pulling_usa_button, lcs.hunting_usa_button, lcs.fusa_2_button, lcs.pulling_usa_popup_button }) + "\n");
 
-		List<UILabel> labels = new List<UILabel>();
-		LivestockController lsc = lcs.lsc;
-		if (lsc != null) {
-			labels.AddRange(new UILabel[] { lsc.cow_label, lsc.sheep_label, lsc.pig_label, lsc.money_label });
-			if (lsc.livestock_menu != null) labels.AddRange(lsc.livestock_menu.GetComponentsInChildren<UILabel>());
-		}
-		labels.AddRange(new UILabel[] { lcs.grainmarket_corn, lcs.grainmarket_wheat, lcs.grainmarket_soybeans });
-		if (lcs.grainmarket_panel != null) labels.AddRange(lcs.grainmarket_panel.GetComponentsInChildren<UILabel>());
-		List<UILabel> seen = new List<UILabel>();
-		foreach (UILabel l in labels) {
-			if (l == null || seen.Contains(l)) continue;
-			seen.Add(l);
-			s.Append("label " + l.name + ": " + l.text + "\n");
-		}
-
 		FieldController[] fields = { lcs.field1_controller_script, lcs.field2_controller_script, lcs.field3_controller_script,
 			lcs.field4_controller_script, lcs.field5_controller_script };
 		for (int i = 0; i < fields.Length; i++) s.Append("field" + (i + 1) + ": " + FieldCounts(fields[i]) + "\n");
 		return s.ToString();
-	}
-
-	static string Text (UILabel l) {
-		return l == null ? "" : l.text;
 	}
 
 	static string Names (List<GameObject> list) {

@@ -62,6 +62,12 @@ public class DrivingTests {
 		Assert.False(CamOn(combine, "camera1"));
 		Play.Run(s, "press GoHome");
 		Assert.Equal(s.LCS.house_spawn.transform.position, s.LCS.player.transform.position);
+
+		// Parked facing +x, the tractor's door is on its own right: `walk` leads there and the player gets in.
+		Place(tractor, tractor.transform.position, 90);
+		Play.Run(s, "walk CASEIH956XL", "press VehicleEnter");
+		Assert.Same(tractor, s.LCS.vehicle_driving);
+		Assert.True(s.LCS.inside_vehicle);
 	}
 
 	[Fact]
@@ -72,13 +78,13 @@ public class DrivingTests {
 		ParticleSystem exhaust = truck.transform.Find("exhaust").GetComponent<ParticleSystem>();
 		Vector3 start = truck.transform.position;
 		float idle = exhaust.emissionRate;
-		Assert.Equal("N", Play.Screen(s)["gear"]);
+		Assert.Equal("N", Play.Screen(s)["label LabelGear"]);
 
 		// 360 frames of full throttle burn 0.6 l of the 100 l tank at 75 %.
 		Play.Run(s, "press ShiftUpButton", "stick 0 1", "frames 360");
-		Assert.Equal("F1", Play.Screen(s)["gear"]);
-		Assert.InRange(Number(s, "speed"), 1, 20);
-		Assert.InRange(Number(s, "fuel"), 1, 74);
+		Assert.Equal("F1", Play.Screen(s)["label LabelGear"]);
+		Assert.InRange(Number(s, "label LabelSpeed"), 1, 20);
+		Assert.InRange(Number(s, "label LabelGas"), 1, 74);
 		Assert.True(truck.transform.position.z > start.z + 20);
 		Assert.True(exhaust.isPlaying);
 		Assert.True(exhaust.emissionRate > idle + 5);
@@ -87,12 +93,21 @@ public class DrivingTests {
 		Assert.InRange(truck.transform.eulerAngles.y, 5f, 120f);
 
 		Play.Run(s, "stick 0 -1", "frames 30", "stick 0 0", "press ShiftDownButton", "press ShiftDownButton");
-		Assert.Equal("0", Play.Screen(s)["speed"]);
-		Assert.Equal("R1", Play.Screen(s)["gear"]);
+		Assert.Equal("0", Play.Screen(s)["label LabelSpeed"]);
+		Assert.Equal("R1", Play.Screen(s)["label LabelGear"]);
 		Vector3 stopped = truck.transform.position;
 		Play.Run(s, "axis Throttle 1", "frames 30", "axis Throttle 0");
-		Assert.True(Number(s, "speed") > 0);
+		Assert.True(Number(s, "label LabelSpeed") > 0);
 		Assert.True(Vector3.Dot(truck.transform.position - stopped, truck.transform.forward) < -0.5f);
+
+		// The shift keys, and a gamepad once the settings take the controller instead of tilt.
+		Play.Run(s, "stick 0 -1", "frames 30", "stick 0 0", "key ShiftUp", "key ShiftUp");
+		Assert.Equal("F1", Play.Screen(s)["label LabelGear"]);
+		Play.Run(s, "press Menu", "toggle TiltSteerCheckbox off", "toggle ControllerCheckbox on", "press SettingsOK", "gamepad on");
+		stopped = truck.transform.position;
+		Play.Run(s, "axis JL_Vertical 1", "frames 30", "axis JL_Vertical 0");
+		Assert.True(Number(s, "label LabelSpeed") > 0);
+		Assert.True(Vector3.Dot(truck.transform.position - stopped, truck.transform.forward) > 0.5f);
 	}
 
 	[Fact]
@@ -148,7 +163,7 @@ public class DrivingTests {
 		Assert.False(Play.HasButton(s, "AttachToTrailer"));
 
 		Play.Run(s, "press ShiftUpButton", "stick 0 1", "frames 20", "stick 0 0");
-		Assert.Equal("N", Play.Screen(s)["gear"]);
+		Assert.Equal("N", Play.Screen(s)["label LabelGear"]);
 
 		Play.Run(s, "press DetachFromTrailer");
 		Assert.True(tractor.GetComponent<FixedJoint>() == null);
@@ -170,13 +185,13 @@ public class DrivingTests {
 		Session s = Play.NewGame();
 		Play.Run(s, "walk F250", "press VehicleEnter", "press ActionButton");
 		FuelTank tank = s.LCS.vehicle_driving.GetComponent<FuelTank>();
-		Assert.Equal("75%", Play.Screen(s)["fuel"]);
+		Assert.Equal("75%", Play.Screen(s)["label LabelGas"]);
 		Play.Run(s, "hold FillFuel 100");
-		Assert.InRange(Number(s, "fuel"), 97, 98);
+		Assert.InRange(Number(s, "label LabelGas"), 97, 98);
 		Assert.InRange(tank.currentFuel, 97f, 99f);
 		float litres = tank.currentFuel - 75f;
 		Assert.InRange(15000f - s.LCS.player_money, s.LCS.fuel_price * litres - 0.05f, s.LCS.fuel_price * litres + 0.05f);
-		Assert.Equal("14.99k", Play.Screen(s)["money"]);
+		Assert.Equal("14.99k", Play.Screen(s)["label LabelMoney"]);
 	}
 
 	// Reach of a hitch: a combine's feeder takes a header only within 0.8; a gooseneck trailer hitches
@@ -221,14 +236,14 @@ public class DrivingTests {
 		Play.Run(s, "walk dealership", "press fuel_truck_buy", "walk fuel_truck", "press VehicleEnter", "press ActionButton");
 		Assert.Equal("fuel_truck", s.LCS.vehicle_driving.name);
 		Play.Run(s, "hold FillFuel 30");
-		Assert.Equal("75%", Play.Screen(s)["fuel"]);
+		Assert.Equal("75%", Play.Screen(s)["label LabelGas"]);
 		Assert.Equal(15000f, s.LCS.player_money);
 
 		Play.Run(s, "press SwitchVehicle", "press ActionButton");
 		Assert.Equal("F250", s.LCS.vehicle_driving.name);
 		s.LCS.player_money = 0.1f; // less than one frame's fuel (0.17)
 		Play.Run(s, "hold FillFuel 30");
-		Assert.Equal("75%", Play.Screen(s)["fuel"]);
+		Assert.Equal("75%", Play.Screen(s)["label LabelGas"]);
 		Assert.Equal(0.1f, s.LCS.player_money);
 	}
 }

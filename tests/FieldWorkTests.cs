@@ -64,7 +64,7 @@ public class FieldWorkTests {
 		Assert.True(T("left_wing").localEulerAngles.z < 1f);
 		Place(s, 95, 20);
 		Play.Run(s, "press ShiftUpButton", "press ShiftUpButton", "stick 0 1", "frames 300", "stick 0 0");
-		Assert.Equal("7", Play.Screen(s)["speed"]);
+		Assert.Equal("7", Play.Screen(s)["label LabelSpeed"]);
 		// 24 m of a 7.8 m wide pass: about 20 x 6 texels at 1.25 m each
 		Assert.InRange(Count(s, "tilled"), 100, 400);
 		Assert.InRange(Count(s, "planted"), 1, 159);
@@ -78,13 +78,13 @@ public class FieldWorkTests {
 		Play.Run(s, "press ActionButton", "press ShiftUpButton", "press ShiftUpButton", "press ShiftUpButton", "stick 0 1", "hold LowerImplement 90");
 		Place(s, 95, 20);
 		Play.Run(s, "frames 150");
-		Assert.Equal("11", Play.Screen(s)["speed"]);
+		Assert.Equal("11", Play.Screen(s)["label LabelSpeed"]);
 		Assert.Equal(0, Count(s, "tilled"));
 		// raised again, in F2 (7 mph)
 		Play.Run(s, "hold RaiseImplement 90", "press ShiftDownButton");
 		Place(s, 95, 20);
 		Play.Run(s, "frames 150");
-		Assert.Equal("7", Play.Screen(s)["speed"]);
+		Assert.Equal("7", Play.Screen(s)["label LabelSpeed"]);
 		Assert.Equal(0, Count(s, "tilled"));
 	}
 
@@ -220,7 +220,7 @@ public class FieldWorkTests {
 		Assert.InRange(cut, 40, 400);
 		Assert.Equal(cut, cc.storage);
 		Assert.Equal(1, cc.seed_type);
-		Assert.Equal(((cut / 1000f) * 100f).ToString("0."), Play.Screen(s)["storage"]);
+		Assert.Equal(((cut / 1000f) * 100f).ToString("0."), Play.Screen(s)["label LabelStorage"]);
 	}
 
 	[Fact]

@@ -50,8 +50,8 @@ public class GrainHayTests {
 		Assert.Equal(1, wagon.seed_type);
 		Assert.InRange(wagon.storage, 190f, 1500f);
 		Assert.InRange(s.LCS.grain_bin_corn_amount + wagon.storage, 19999f, 20001f);
-		Assert.NotEqual("0", Play.Screen(s)["storage"]);
-		Assert.Contains("Storage: " + (int)s.LCS.grain_bin_corn_amount, Play.Screen(s)["label GrainMarketCorn"]);
+		Assert.NotEqual("0", Play.Screen(s)["label LabelStorage"]);
+		Assert.Contains("Storage: " + (int)s.LCS.grain_bin_corn_amount, s.LCS.grainmarket_corn.text);
 
 		float loaded = wagon.storage;
 		Play.Run(s, "hold UnloadGrain 15");

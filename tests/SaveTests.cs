@@ -32,7 +32,7 @@ public class SaveTests {
 		string dir = Play.NewDir();
 		Session s = new Session(dir);
 
-		Assert.Equal("15.00k", Play.Screen(s)["money"]);
+		Assert.Equal("15.00k", Play.Screen(s)["label LabelMoney"]);
 		Assert.Equal(Sorted(StartMachines), Names(s));
 		foreach (GameObject m in Machines(s)) {
 			Assert.True(m.activeInHierarchy, m.name);
@@ -51,8 +51,7 @@ public class SaveTests {
 		Assert.Contains("Implement Purchased", Play.Run(s, "walk dealership", "press grain_wagon_buy", "quit"));
 
 		s = new Session(dir);
-		Play.Run(s, "frames 1");
-		Assert.Equal("3.00k", Play.Screen(s)["money"]);
+		Assert.Equal("3.00k", Play.Screen(s)["label LabelMoney"]);
 		List<GameObject> wagons = Machines(s).FindAll(m => m.name == "grain_wagon");
 		Assert.Equal(2, wagons.Count);
 		Assert.Contains(wagons, w => Vector3.Distance(w.transform.position, new Vector3(40, 0.5f, -30)) < 1);
@@ -77,7 +76,6 @@ public class SaveTests {
 		float weight = s.LCS.lsc.cows[0].weight, feed = s.LCS.lsc.feed_supply_cows;
 
 		s = new Session(dir);
-		Play.Run(s, "frames 1");
 		Assert.Equal(810f, s.LCS.field_growth_speed);
 		Assert.InRange(GameObject.Find("F250").GetComponent<FuelTank>()._currentFuel, fuel - 0.01f, fuel + 0.01f);
 		Assert.True(planted > 0);
@@ -135,11 +133,9 @@ public class SaveTests {
 		File.WriteAllText(Path.Combine(dir, "playerprefs.txt"), old + "\n"); // a 1.0 install holds only that
 
 		s = new Session(dir);
-		LevelController converter = s.LCS;
-		Play.Run(s, "frames 1");
-
-		Assert.NotSame(converter, s.LCS); // the level was loaded again
-		Assert.Equal("15.00k", Play.Screen(s)["money"]);
+		Assert.Contains("message: Transferring Save System!", Play.Run(s, "show"));
+		Assert.False(s.LCS.converting_save_system); // the level was loaded again
+		Assert.Equal("15.00k", Play.Screen(s)["label LabelMoney"]);
 		Assert.Equal(Sorted(StartMachines), Names(s));
 		foreach (GameObject m in Machines(s)) Assert.InRange(m.transform.position.x, -15.5f, -14.5f);
 		Assert.Equal(3, GameObject.FindGameObjectsWithTag("Vehicle").Length); // each truck, tractor and combine once
@@ -164,11 +160,11 @@ public class SaveTests {
 		Session s = Play.NewGame();
 		Unibiller.FailPurchaseForTest(ProductId("75000"), Unibill.PurchaseFailureReason.UserCancelled);
 		Assert.Contains("message: Purchase Cancelled!", Play.Run(s, "frames 1"));
-		Assert.Equal("15.00k", Play.Screen(s)["money"]);
+		Assert.Equal("15.00k", Play.Screen(s)["label LabelMoney"]);
 
 		Unibiller.CompletePurchaseForTest(ProductId("75000"));
 		Assert.Contains("message: Purchase Sucessful, Saving...", Play.Run(s, "frames 1"));
-		Assert.Equal("90.00k", Play.Screen(s)["money"]);
+		Assert.Equal("90.00k", Play.Screen(s)["label LabelMoney"]);
 		Assert.Equal(90000f, PlayerPrefs.GetFloat("player_money"));
 	}
 
@@ -179,6 +175,6 @@ public class SaveTests {
 		Assert.Contains("message: Purchase Failed!", Play.Run(s, "frames 1"));
 		Unibiller.CompletePurchaseForTest("some.other.product");
 		Play.Run(s, "frames 1");
-		Assert.Equal("15.00k", Play.Screen(s)["money"]);
+		Assert.Equal("15.00k", Play.Screen(s)["label LabelMoney"]);
 	}
 }

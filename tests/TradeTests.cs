@@ -63,7 +63,7 @@ public class TradeTests {
 		float money = Money(s);
 		Play.Run(s, "press BuyCow", "press BuyCow");
 		Assert.Equal(money - 1000, Money(s));
-		Assert.Equal("20", Play.Screen(s)["storage"]);
+		Assert.Equal("20", Play.Screen(s)["label LabelStorage"]);
 		Assert.Contains("Can't Mix Animal Types", Play.Run(s, "press BuySheep"));
 		Assert.Equal(money - 1000, Money(s));
 
@@ -71,7 +71,7 @@ public class TradeTests {
 		Assert.False(Play.HasButton(s, "BuyCow"));
 		Play.Run(s, "press UnloadAnimals");
 		Assert.Equal(2, s.LCS.lsc.cows.Count);
-		Assert.Equal("0", Play.Screen(s)["storage"]);
+		Assert.Equal("0", Play.Screen(s)["label LabelStorage"]);
 		Play.Run(s, "press LoadCow");
 		Assert.Single(s.LCS.lsc.cows);
 		Assert.Single(Trailer().animals);
@@ -225,11 +225,10 @@ public class TradeTests {
 	public void BuyField () {
 		Session s = Play.NewGame();
 		Play.Run(s, "walk field2_sign");
-		Assert.True(Play.HasButton(s, "BuyField"));
-		Assert.Equal("Buy Field - $10000", s.LCS.button_buyfield.transform.Find("BuyFieldButton/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Buy Field - $10000", Play.Screen(s)["label Label"]);
 		Assert.Contains("message: Field Purchased", Play.Run(s, "press field2_purchase"));
 		Assert.Equal(5000, Money(s));
-		Assert.False(Play.HasButton(s, "BuyField"));
+		Assert.False(Play.Screen(s).ContainsKey("label Label"));
 		Assert.Null(GameObject.Find("field2_purchase"));
 
 		Play.Run(s, "walk field3_sign");

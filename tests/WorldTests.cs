@@ -81,7 +81,7 @@ public class WorldTests {
 			s.Command("frames 1");
 			if (label.text != "") {
 				updates++;
-				text = Play.Screen(s)["fps"];
+				text = Play.Screen(s)["label FPSLabel"];
 			}
 			Thread.Sleep(10);
 		}
