@@ -38,6 +38,13 @@ public class EnterVehicleButton : MonoBehaviour {
         pressed = isDown;
     }
 
+    /// <summary>
+    /// Clears the press, since the button is hidden as the player gets in, before the release.
+    /// </summary>
+    void OnDisable() {
+        pressed = false;
+    }
+
 
 
 

@@ -440,8 +440,8 @@ public class FieldController : MonoBehaviour
 			
 			detail_map[19][z_center, x_center] = 1;
 			
-			// The grass is regrown only if it differs from the centre in both axes.
-			if(z_center != z && x_center != x){
+			// Every raked cell but the centre, which holds the row, grows back.
+			if(z_center != z || x_center != x){
 				growth_time[z, x] = 1;
 			}
 		}		

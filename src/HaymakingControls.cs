@@ -126,11 +126,11 @@ public class HaymakingControls : MonoBehaviour {
 					} else if (is_rake) {
 						LCS.field_controller_script.Rake(c.bounds);
 					} else if (is_baler) {
-						// Every 5 units from Bale make one bale. The counter resets to 0, so any
-						// excess is dropped: 4 + 3 gives one bale and a count of 0.
+						// Every 5 units from Bale make one bale; the rest carries over: 4 + 3 gives
+						// one bale and a count of 2.
 						grass_pickup_count += LCS.field_controller_script.Bale(c.bounds);
 						if (grass_pickup_count >= 5) {
-							grass_pickup_count = 0;
+							grass_pickup_count -= 5;
 							storage++;
 						}
 					}

@@ -361,7 +361,9 @@ public class LevelController : MonoBehaviour {
 		real_deltatime = DateTime.Now.Subtract(last_dt).Milliseconds/1000f;
 		last_dt = DateTime.Now;
 
-		Time.timeScale = Mathf.Clamp(Mathf.Lerp(Time.timeScale, (real_deltatime / Time.smoothDeltaTime), 0.5f), 1, 90);
+		if (!settings_menu.activeSelf) {
+			Time.timeScale = Mathf.Clamp(Mathf.Lerp(Time.timeScale, (real_deltatime / Time.smoothDeltaTime), 0.5f), 1, 90);
+		}
 		
 		label_money_script.text = (player_money/1000f).ToString("n2") + "k";
 

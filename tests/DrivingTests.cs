@@ -62,6 +62,9 @@ public class DrivingTests {
 		Assert.False(CamOn(combine, "camera1"));
 		Play.Run(s, "press GoHome");
 		Assert.Equal(s.LCS.house_spawn.transform.position, s.LCS.player.transform.position);
+		// The enter button hid mid-press; beside another machine the player stays out until it is touched.
+		Play.Run(s, "walk F250", "frames 1");
+		Assert.False(s.LCS.inside_vehicle);
 
 		// Parked facing +x, the tractor's door is on its own right: `walk` leads there and the player gets in.
 		Place(tractor, tractor.transform.position, 90);

@@ -176,11 +176,30 @@ public class GrainHayTests {
 		Assert.InRange(Count(field, "raked"), 5, mown - 1);
 		Assert.InRange(Count(field, "mown"), 0, mown - 5);
 
+		// Every cell mown or raked away grows back to grass after four stage times (stood for here).
+		FieldController f = s.LCS.field1_controller_script;
+		for (int z = 0; z < 32; z++) for (int x = 0; x < 32; x++) if (f.growth_time[z, x] > 0) f.growth_time[z, x] = f.growth_stage_time * 4;
+		Play.Run(s, "frames 2");
+		field = Play.Screen(s)["field1"];
+		Assert.Equal(32 * 32, Count(field, "grass") + Count(field, "mown") + Count(field, "raked"));
+
+		// Raked rows on every odd cell, as side-by-side rake passes leave them, so the baler picks up several at once.
+		for (int z = 1; z < 32; z += 2) {
+			for (int x = 1; x < 32; x += 2) {
+				f.detail_map[17][z, x] = f.detail_map[18][z, x] = 0;
+				f.detail_map[19][z, x] = 1;
+				f.growth_time[z, x] = 0;
+			}
+		}
+		field = Play.Screen(s)["field1"];
 		HaymakingControls baler = Find("JD348").GetComponent<HaymakingControls>();
 		Hitch(s, tractor, baler.gameObject);
 		Pass(s, tractor, "BalerOn");
 		Assert.InRange(baler.storage, 1f, 20f);
-		Assert.True(Count(Play.Screen(s)["field1"], "raked") < Count(field, "raked"));
+		// A bale per 5 units picked up (a raked cell each); the rest stays in the baler's count.
+		int units = Count(field, "raked") - Count(Play.Screen(s)["field1"], "raked");
+		Assert.Equal(units / 5, (int)baler.storage);
+		Assert.Equal(units % 5, baler.grass_pickup_count);
 		HaymakingControls wagon = Find("hay_wagon").GetComponent<HaymakingControls>();
 		Assert.Equal(baler.storage, wagon.storage);
 		int shown = 0;

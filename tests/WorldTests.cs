@@ -36,7 +36,11 @@ public class WorldTests {
 		Assert.False(l.tilt_steer_enabled);
 		Assert.True(l.autosave);
 
-		Play.Run(s, "press Menu", "slide VolumeSlider 0.9", "toggle AutosaveCheckbox off", "press SettingsCancel");
+		// While the menu is open no game time passes: the autosave due in 1 s does not fire.
+		Play.Run(s, "press Menu");
+		l.autosave_timer = 5 * 60 - 1;
+		Assert.DoesNotContain("AutoSaved", Play.Run(s, "frames 300"));
+		Play.Run(s, "slide VolumeSlider 0.9", "toggle AutosaveCheckbox off", "press SettingsCancel");
 		Assert.False(Panel(s, "SettingsMenu"));
 		Assert.Equal(0.3f, l.volume);
 		Assert.True(l.autosave);
