@@ -91,9 +91,7 @@ public static partial class Prefabs {
 		FuelTank ft = Kit.Add<FuelTank>(go);
 		ft._tankCapacity = tank;
 		ft._currentFuel = tank * 0.75f;
-		MobileCarController mcc = Kit.Add<MobileCarController>(go);
-		mcc.drivetrain = dt;
-		mcc.enabled = false;
+		Kit.Add<MobileCarController>(go).enabled = false;
 		SoundController sc = Kit.Add<SoundController>(go);
 		sc.audio_sources = new AudioSource[] { Kit.Add<AudioSource>(Kit.Obj("engine_sound", go.transform, Vector3.zero)) };
 		GameObject ex = Kit.Obj("exhaust", go.transform, exhaust);

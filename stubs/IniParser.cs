@@ -54,10 +54,6 @@ public class IniParser {
 	}
 
 	public void SaveSettings () {
-		SaveSettings(path);
-	}
-
-	public void SaveSettings (string newPath) {
 		StringBuilder sb = new StringBuilder();
 		foreach (KeyValuePair<string, OrderedDictionary<string, string>> section in sections) {
 			sb.Append('[').Append(section.Key).Append("]\n");
@@ -66,6 +62,6 @@ public class IniParser {
 			}
 			sb.Append('\n');
 		}
-		File.WriteAllText(newPath, sb.ToString());
+		File.WriteAllText(path, sb.ToString());
 	}
 }

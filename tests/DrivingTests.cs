@@ -4,10 +4,6 @@ using UnityEngine;
 using Xunit;
 
 public class DrivingTests {
-	static bool Shown (Session s, string key, string name) {
-		return Array.IndexOf(Play.Screen(s)[key].Split(new string[] { ", " }, StringSplitOptions.None), name) >= 0;
-	}
-
 	static int Number (Session s, string key) {
 		return int.Parse(Play.Screen(s)[key].TrimEnd('%'));
 	}
@@ -32,14 +28,14 @@ public class DrivingTests {
 	[Fact]
 	public void EnterCycleCamerasSwitchExitAndGoHome () {
 		Session s = Play.NewGame();
-		Assert.False(Play.HasButton(s, "VehicleEnter"));
+		Assert.False(Play.Shown(s, "buttons", "VehicleEnter"));
 		Play.Run(s, "walk CASEIH956XL");
-		Assert.True(Play.HasButton(s, "EnterVehicleButton"));
+		Assert.True(Play.Shown(s, "buttons", "EnterVehicleButton"));
 		Play.Run(s, "press EnterVehicleButton");
 		GameObject tractor = GameObject.Find("CASEIH956XL");
 		Assert.Same(tractor, s.LCS.vehicle_driving);
 		Assert.False(s.LCS.player.activeSelf);
-		Assert.True(Shown(s, "panels", "VehiclePanel"));
+		Assert.True(Play.Shown(s, "panels", "VehiclePanel"));
 		Assert.True(CamOn(tractor, "camera1"));
 		Play.Run(s, "press CameraButton");
 		Assert.True(CamOn(tractor, "camera2") && !CamOn(tractor, "camera1"));
@@ -58,7 +54,7 @@ public class DrivingTests {
 		Play.Run(s, "press ActionButton", "press VehicleExit");
 		Assert.True(s.LCS.player.activeSelf);
 		Assert.False(s.LCS.inside_vehicle);
-		Assert.False(Shown(s, "panels", "VehiclePanel"));
+		Assert.False(Play.Shown(s, "panels", "VehiclePanel"));
 		Assert.False(CamOn(combine, "camera1"));
 		Play.Run(s, "press GoHome");
 		Assert.Equal(s.LCS.house_spawn.transform.position, s.LCS.player.transform.position);
@@ -124,10 +120,10 @@ public class DrivingTests {
 		// Heading west along the front of the lot's implements, past the grain wagon, toward the cultivator's hitch.
 		Place(tractor, new Vector3(-60, tractor.transform.position.y, -17.2f), 270);
 		CreepUntil(s, s.LCS.button_attachimplement);
-		Assert.True(Play.HasButton(s, "AttachImplement"));
+		Assert.True(Play.Shown(s, "buttons", "AttachImplement"));
 		Play.Run(s, "press AttachImplement");
 		Assert.Same(cultivator, s.LCS.implement_attached);
-		Assert.False(Play.HasButton(s, "AttachImplement"));
+		Assert.False(Play.Shown(s, "buttons", "AttachImplement"));
 		Assert.InRange(tractor.transform.position.y, 0.45f, 0.55f);
 		Assert.InRange(cultivator.transform.position.y, 0.45f, 0.55f);
 
@@ -140,7 +136,7 @@ public class DrivingTests {
 		Assert.True(Vector3.Distance(hitch.position, impl_hitch.position) < 0.2f);
 
 		Play.Run(s, "press ActionButton");
-		Assert.True(Play.HasButton(s, "DetachImplement"));
+		Assert.True(Play.Shown(s, "buttons", "DetachImplement"));
 		Play.Run(s, "press DetachImplement");
 		Assert.Null(s.LCS.implement_attached);
 		before = cultivator.transform.position;
@@ -157,21 +153,21 @@ public class DrivingTests {
 		// Behind the bought trailer's ramp, heading up onto its deck.
 		Place(tractor, trailer.transform.position + new Vector3(0, 0.1f, -12), 0);
 		CreepUntil(s, s.LCS.button_attachtotrailer);
-		Assert.True(Play.HasButton(s, "AttachToTrailer"));
+		Assert.True(Play.Shown(s, "buttons", "AttachToTrailer"));
 		Play.Run(s, "press AttachToTrailer");
 		FixedJoint joint = tractor.GetComponent<FixedJoint>();
 		Assert.NotNull(joint);
 		Assert.Same(trailer.GetComponent<Rigidbody>(), joint.connectedBody);
-		Assert.True(Play.HasButton(s, "DetachFromTrailer"));
-		Assert.False(Play.HasButton(s, "AttachToTrailer"));
+		Assert.True(Play.Shown(s, "buttons", "DetachFromTrailer"));
+		Assert.False(Play.Shown(s, "buttons", "AttachToTrailer"));
 
 		Play.Run(s, "press ShiftUpButton", "stick 0 1", "frames 20", "stick 0 0");
 		Assert.Equal("N", Play.Screen(s)["label LabelGear"]);
 
 		Play.Run(s, "press DetachFromTrailer");
 		Assert.True(tractor.GetComponent<FixedJoint>() == null);
-		Assert.False(Play.HasButton(s, "DetachFromTrailer"));
-		Assert.True(Play.HasButton(s, "AttachToTrailer"));
+		Assert.False(Play.Shown(s, "buttons", "DetachFromTrailer"));
+		Assert.True(Play.Shown(s, "buttons", "AttachToTrailer"));
 
 		// Loaded again and left on the trailer, it rides along when the F250 tows the trailer away.
 		Play.Run(s, "press AttachToTrailer", "press ActionButton", "press VehicleExit", "walk F250", "press VehicleEnter");
@@ -209,11 +205,11 @@ public class DrivingTests {
 		// Backed up to the trailer: first the rear hitch, then the gooseneck ball over the trailer's hitch.
 		Place(truck, th - truck.transform.Find("hitch").localPosition + new Vector3(0, -0.5f, 0), 0);
 		Play.Run(s, "frames 10");
-		Assert.False(Play.HasButton(s, "AttachImplement"));
+		Assert.False(Play.Shown(s, "buttons", "AttachImplement"));
 		Transform ball = truck.transform.Find("gooseneck_hitch");
 		Place(truck, th - ball.localPosition, 0);
 		Play.Run(s, "frames 10");
-		Assert.True(Play.HasButton(s, "AttachImplement"));
+		Assert.True(Play.Shown(s, "buttons", "AttachImplement"));
 		Play.Run(s, "press AttachImplement");
 		Assert.Same(trailer, s.LCS.implement_attached);
 		Assert.True(Vector3.Distance(ball.position, trailer.transform.Find("hitch").position) < 0.05f);
@@ -225,10 +221,10 @@ public class DrivingTests {
 		Vector3 reach = header.transform.position - (combine.transform.Find("feeder/hitch").position - combine.transform.position);
 		Place(combine, reach + new Vector3(0, 0, -0.9f), 0);
 		Play.Run(s, "frames 10");
-		Assert.False(Play.HasButton(s, "AttachImplement"));
+		Assert.False(Play.Shown(s, "buttons", "AttachImplement"));
 		Place(combine, reach + new Vector3(0, 0, -0.5f), 0);
 		Play.Run(s, "frames 10");
-		Assert.True(Play.HasButton(s, "AttachImplement"));
+		Assert.True(Play.Shown(s, "buttons", "AttachImplement"));
 	}
 
 	// A fuel tanker cannot buy fuel, and a player without the money for a frame's worth gets none.

@@ -31,15 +31,6 @@ public class FieldWorkTests {
 		s.Command("frames 1");
 	}
 
-	// The number after WHAT in the screen's field1 line, e.g. Count(s, "tilled").
-	static int Count (Session s, string what) {
-		foreach (string part in Play.Screen(s)["field1"].Split(',')) {
-			string[] w = part.Trim().Split(' ');
-			if (w[0] == what) return int.Parse(w[1]);
-		}
-		throw new ArgumentException(what);
-	}
-
 	// Field1 rows z0..z1 (detail cells, 0.8 per metre) sown with TYPE and grown STAGES stages by the field's own code.
 	static void Crop (FieldController f, int type, int stages, int z0, int z1) {
 		for (int z = z0; z <= z1; z++) {
@@ -66,8 +57,8 @@ public class FieldWorkTests {
 		Play.Run(s, "press ShiftUpButton", "press ShiftUpButton", "stick 0 1", "frames 300", "stick 0 0");
 		Assert.Equal("7", Play.Screen(s)["label LabelSpeed"]);
 		// 24 m of a 7.8 m wide pass: about 20 x 6 texels at 1.25 m each
-		Assert.InRange(Count(s, "tilled"), 100, 400);
-		Assert.InRange(Count(s, "planted"), 1, 159);
+		Assert.InRange(Play.Count(Play.Screen(s)["field1"], "tilled"), 100, 400);
+		Assert.InRange(Play.Count(Play.Screen(s)["field1"], "planted"), 1, 159);
 		Assert.Equal(0, f.foliage_type[16, 10]);
 	}
 
@@ -79,13 +70,13 @@ public class FieldWorkTests {
 		Place(s, 95, 20);
 		Play.Run(s, "frames 150");
 		Assert.Equal("11", Play.Screen(s)["label LabelSpeed"]);
-		Assert.Equal(0, Count(s, "tilled"));
+		Assert.Equal(0, Play.Count(Play.Screen(s)["field1"], "tilled"));
 		// raised again, in F2 (7 mph)
 		Play.Run(s, "hold RaiseImplement 90", "press ShiftDownButton");
 		Place(s, 95, 20);
 		Play.Run(s, "frames 150");
 		Assert.Equal("7", Play.Screen(s)["label LabelSpeed"]);
-		Assert.Equal(0, Count(s, "tilled"));
+		Assert.Equal(0, Play.Count(Play.Screen(s)["field1"], "tilled"));
 	}
 
 	[Fact]
@@ -93,8 +84,8 @@ public class FieldWorkTests {
 		Session s = Hitched("CASEIH956XL", "IH400");
 		PlanterControls pc = GameObject.Find("IH400").GetComponent<PlanterControls>();
 		Place(s, 65, -40);
-		Assert.True(Play.HasButton(s, "FillSeederCorn"));
-		Assert.False(Play.HasButton(s, "FillSeederWheat"));
+		Assert.True(Play.Shown(s, "buttons", "FillSeederCorn"));
+		Assert.False(Play.Shown(s, "buttons", "FillSeederWheat"));
 		float money = s.LCS.player_money;
 		Play.Run(s, "hold FillSeederCorn 60");
 		Assert.InRange(pc.storage, 150f, 250f);
@@ -103,10 +94,10 @@ public class FieldWorkTests {
 		Place(s, 95, 20);
 		float seed = pc.storage;
 		Play.Run(s, "press ShiftUpButton", "press ShiftUpButton", "stick 0 1", "frames 300", "stick 0 0");
-		int planted = Count(s, "planted");
+		int planted = Play.Count(Play.Screen(s)["field1"], "planted");
 		// one or two odd rows (crops go in odd rows) under the 3 m planter, one cell per 1.25 m
 		Assert.InRange(planted, 10, 60);
-		Assert.Equal(planted, Count(s, "growing"));
+		Assert.Equal(planted, Play.Count(Play.Screen(s)["field1"], "growing"));
 		Assert.Equal(seed - planted, pc.storage, 2);
 		Assert.Equal(1, s.LCS.field1_controller_script.foliage_type[15, 12]);
 	}
@@ -189,8 +180,8 @@ public class FieldWorkTests {
 		Crop(f, 3, 0, 5, 5);
 		Crop(f, 4, 0, 7, 7);
 		Play.Run(s, "frames 40");
-		Assert.Equal(4, Count(s, "planted") / 32);
-		Assert.Equal(0, Count(s, "ripe"));
+		Assert.Equal(4, Play.Count(Play.Screen(s)["field1"], "planted") / 32);
+		Assert.Equal(0, Play.Count(Play.Screen(s)["field1"], "ripe"));
 		Assert.Equal(1, f.detail_map[0][1, 4] + f.detail_map[1][1, 4]);
 		Assert.Equal(1, f.detail_map[6][3, 4] + f.detail_map[7][3, 4]);
 		Assert.Equal(1, f.detail_map[11][5, 4] + f.detail_map[12][5, 4]);
@@ -200,7 +191,7 @@ public class FieldWorkTests {
 		Assert.Equal(1, f.detail_map[15][5, 4]);
 		Assert.Equal(1, f.detail_map[17][7, 4]);
 		Assert.Equal(0f, f.growth_time[1, 4]);
-		Assert.Equal(32 * 4, Count(s, "ripe") + Count(s, "grass"));
+		Assert.Equal(32 * 4, Play.Count(Play.Screen(s)["field1"], "ripe") + Play.Count(Play.Screen(s)["field1"], "grass"));
 	}
 
 	static Session Combine () {
@@ -216,7 +207,7 @@ public class FieldWorkTests {
 		Crop(s.LCS.field1_controller_script, 1, 5, 10, 30);
 		Place(s, 95, 20);
 		Play.Run(s, "press ShiftUpButton", "press ShiftUpButton", "stick 0 1", "frames 300", "stick 0 0");
-		int cut = Count(s, "harvested");
+		int cut = Play.Count(Play.Screen(s)["field1"], "harvested");
 		Assert.InRange(cut, 40, 400);
 		Assert.Equal(cut, cc.storage);
 		Assert.Equal(1, cc.seed_type);
@@ -238,7 +229,7 @@ public class FieldWorkTests {
 		Place(s, 95, 4);
 		Play.Run(s, "stick 0 1", "frames 300", "stick 0 0");
 		Assert.True(cc.storage > 0);
-		Assert.Equal(2 * Count(s, "harvested"), cc.storage);
+		Assert.Equal(2 * Play.Count(Play.Screen(s)["field1"], "harvested"), cc.storage);
 	}
 
 	[Fact]
@@ -255,14 +246,14 @@ public class FieldWorkTests {
 		combine.rotation = Quaternion.Euler(0, 90, 0);
 		combine.position += trailer.position + new Vector3(-10, 0, 0) - header.position;
 		Play.Run(s, "press ShiftUpButton", "stick 0 1", "frames 120", "stick 0 -1", "frames 10", "stick 0 0");
-		Assert.True(Play.HasButton(s, "AttachHeaderToTrailer"));
+		Assert.True(Play.Shown(s, "buttons", "AttachHeaderToTrailer"));
 		Play.Run(s, "press AttachHeaderToTrailer");
 		TrailerControls tc = trailer.GetComponent<TrailerControls>();
 		Assert.Same(header.gameObject, tc.attached_header);
 		Assert.Null(s.LCS.implement_attached);
 		Assert.True((header.position - tc.header_alignment.transform.position).magnitude < 0.01f);
 		Assert.True(header.GetComponent<Rigidbody>().isKinematic);
-		Assert.False(Play.HasButton(s, "AttachHeaderToTrailer"));
+		Assert.False(Play.Shown(s, "buttons", "AttachHeaderToTrailer"));
 		// drive the combine's hitch up to the header's again (on the ground: x and z only)
 		Vector3 gap = header.position - combine.GetComponent<CombineControls>().hitch.transform.position;
 		combine.position += new Vector3(gap.x, 0, gap.z);

@@ -43,8 +43,8 @@ public class GrainHayTests {
 		TrailerControls wagon = Find("grain_wagon").GetComponent<TrailerControls>();
 		Hitch(s, tractor, wagon.gameObject);
 		Place(s, tractor, 20.7f, 78, 90); // the wagon's auger at bin gb1
-		Assert.True(Play.HasButton(s, "FillTrailerCorn"));
-		Assert.True(Play.HasButton(s, "UnloadGrain"));
+		Assert.True(Play.Shown(s, "buttons", "FillTrailerCorn"));
+		Assert.True(Play.Shown(s, "buttons", "UnloadGrain"));
 
 		Play.Run(s, "hold FillTrailerCorn 60");
 		Assert.Equal(1, wagon.seed_type);
@@ -149,14 +149,6 @@ public class GrainHayTests {
 			"press ShiftDownButton", "press ShiftDownButton", "press ActionButton", "press DetachImplement");
 	}
 
-	static int Count (string screen_field, string what) {
-		foreach (string part in screen_field.Split(',')) {
-			string p = part.Trim();
-			if (p.StartsWith(what + " ")) return int.Parse(p.Substring(what.Length + 1));
-		}
-		return -1;
-	}
-
 	[Fact]
 	public void HayIsMownRakedAndBaledOntoTheWagon () {
 		Session s = Play.NewGame();
@@ -167,21 +159,21 @@ public class GrainHayTests {
 		Hitch(s, tractor, Find("disc_mower"));
 		Pass(s, tractor, "MowerOn");
 		string field = Play.Screen(s)["field1"];
-		Assert.InRange(Count(field, "mown"), 10, 1000);
+		Assert.InRange(Play.Count(field, "mown"), 10, 1000);
 
 		Hitch(s, tractor, Find("wheel_rake"));
-		int mown = Count(field, "mown");
+		int mown = Play.Count(field, "mown");
 		Pass(s, tractor, "RakeOn");
 		field = Play.Screen(s)["field1"];
-		Assert.InRange(Count(field, "raked"), 5, mown - 1);
-		Assert.InRange(Count(field, "mown"), 0, mown - 5);
+		Assert.InRange(Play.Count(field, "raked"), 5, mown - 1);
+		Assert.InRange(Play.Count(field, "mown"), 0, mown - 5);
 
 		// Every cell mown or raked away grows back to grass after four stage times (stood for here).
 		FieldController f = s.LCS.field1_controller_script;
 		for (int z = 0; z < 32; z++) for (int x = 0; x < 32; x++) if (f.growth_time[z, x] > 0) f.growth_time[z, x] = f.growth_stage_time * 4;
 		Play.Run(s, "frames 2");
 		field = Play.Screen(s)["field1"];
-		Assert.Equal(32 * 32, Count(field, "grass") + Count(field, "mown") + Count(field, "raked"));
+		Assert.Equal(32 * 32, Play.Count(field, "grass") + Play.Count(field, "mown") + Play.Count(field, "raked"));
 
 		// Raked rows on every odd cell, as side-by-side rake passes leave them, so the baler picks up several at once.
 		for (int z = 1; z < 32; z += 2) {
@@ -197,7 +189,7 @@ public class GrainHayTests {
 		Pass(s, tractor, "BalerOn");
 		Assert.InRange(baler.storage, 1f, 20f);
 		// A bale per 5 units picked up (a raked cell each); the rest stays in the baler's count.
-		int units = Count(field, "raked") - Count(Play.Screen(s)["field1"], "raked");
+		int units = Play.Count(field, "raked") - Play.Count(Play.Screen(s)["field1"], "raked");
 		Assert.Equal(units / 5, (int)baler.storage);
 		Assert.Equal(units % 5, baler.grass_pickup_count);
 		HaymakingControls wagon = Find("hay_wagon").GetComponent<HaymakingControls>();
@@ -216,8 +208,8 @@ public class GrainHayTests {
 		Hitch(s, tractor, baler.gameObject);
 		baler.storage = 4; // four bales made (job 15)
 		Place(s, tractor, -50, 60, 90); // the wagon in the hay trigger
-		Assert.True(Play.HasButton(s, "SellHay"));
-		Assert.True(Play.HasButton(s, "UnloadHay"));
+		Assert.True(Play.Shown(s, "buttons", "SellHay"));
+		Assert.True(Play.Shown(s, "buttons", "UnloadHay"));
 		float money = Money(s);
 		Play.Run(s, "press SellHay");
 		Assert.Equal(money + 100, Money(s));

@@ -4,16 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class LogTests : IDisposable {
-	// Seed 0 draws no companion-game request at the start, so no test here calls the game's own address.
-	public LogTests () {
-		UnityEngine.Random.seed = 0;
-	}
-
-	public void Dispose () {
-		UnityEngine.Random.seed = Environment.TickCount;
-	}
-
+public class LogTests {
 	static string LogText () {
 		return File.ReadAllText(Path.Combine(Application.persistentDataPath, "debug_log.log"));
 	}
@@ -26,7 +17,6 @@ public class LogTests : IDisposable {
 		Assert.Contains("Brand New Install", first);
 		s.Quit();
 
-		UnityEngine.Random.seed = 0;
 		new Session(dir);
 		string second = LogText();
 		Assert.StartsWith(first, second);

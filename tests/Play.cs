@@ -31,7 +31,17 @@ static class Play {
 		return screen;
 	}
 
-	public static bool HasButton (Session s, string name) {
-		return Array.IndexOf(Screen(s)["buttons"].Split(new string[] { ", " }, StringSplitOptions.None), name) >= 0;
+	// NAME is in the screen's list KEY ("buttons" or "panels").
+	public static bool Shown (Session s, string key, string name) {
+		return Array.IndexOf(Screen(s)[key].Split(new string[] { ", " }, StringSplitOptions.None), name) >= 0;
+	}
+
+	// The number after WHAT in a screen's field line, e.g. Count(Screen(s)["field1"], "tilled").
+	public static int Count (string field, string what) {
+		foreach (string part in field.Split(',')) {
+			string[] w = part.Trim().Split(' ');
+			if (w[0] == what) return int.Parse(w[1]);
+		}
+		throw new ArgumentException(what);
 	}
 }

@@ -44,23 +44,9 @@ public class SaveTests {
 		Assert.Contains("version\t1.2", File.ReadAllText(Path.Combine(dir, "playerprefs.txt")));
 	}
 
+	// Job 2: money, the bought machine, settings, a machine's fuel, field cells and the herd come back as saved.
 	[Fact]
-	public void Continue_BringsBackTheMoneyAndTheBoughtMachine () {
-		string dir = Play.NewDir();
-		Session s = new Session(dir);
-		Assert.Contains("Implement Purchased", Play.Run(s, "walk dealership", "press grain_wagon_buy", "quit"));
-
-		s = new Session(dir);
-		Assert.Equal("3.00k", Play.Screen(s)["label LabelMoney"]);
-		List<GameObject> wagons = Machines(s).FindAll(m => m.name == "grain_wagon");
-		Assert.Equal(2, wagons.Count);
-		Assert.Contains(wagons, w => Vector3.Distance(w.transform.position, new Vector3(40, 0.5f, -30)) < 1);
-		Assert.Equal(8, Machines(s).Count);
-	}
-
-	// The rest of job 2: settings, a machine's fuel, field cells and the herd come back as saved.
-	[Fact]
-	public void Continue_BringsBackSettingsFuelFieldAndHerd () {
+	public void Continue_BringsBackMoneyMachinesSettingsFuelFieldAndHerd () {
 		string dir = Play.NewDir();
 		Session s = new Session(dir);
 		Play.Run(s, "press Menu", "slide GrowthSpeedSlider 0.5", "press SettingsOK",
@@ -76,6 +62,11 @@ public class SaveTests {
 		float weight = s.LCS.lsc.cows[0].weight, feed = s.LCS.lsc.feed_supply_cows;
 
 		s = new Session(dir);
+		Assert.Equal("3.00k", Play.Screen(s)["label LabelMoney"]);
+		List<GameObject> wagons = Machines(s).FindAll(m => m.name == "grain_wagon");
+		Assert.Equal(2, wagons.Count);
+		Assert.Contains(wagons, w => Vector3.Distance(w.transform.position, new Vector3(40, 0.5f, -30)) < 1);
+		Assert.Equal(8, Machines(s).Count);
 		Assert.Equal(810f, s.LCS.field_growth_speed);
 		Assert.InRange(GameObject.Find("F250").GetComponent<FuelTank>()._currentFuel, fuel - 0.01f, fuel + 0.01f);
 		Assert.True(planted > 0);
@@ -166,15 +157,12 @@ public class SaveTests {
 		Assert.Contains("message: Purchase Sucessful, Saving...", Play.Run(s, "frames 1"));
 		Assert.Equal("90.00k", Play.Screen(s)["label LabelMoney"]);
 		Assert.Equal(90000f, PlayerPrefs.GetFloat("player_money"));
-	}
 
-	[Fact]
-	public void InAppPurchase_OtherFailuresAndUnknownProductsPayNothing () {
-		Session s = Play.NewGame();
+		// Other failures and unknown products pay nothing.
 		Unibiller.FailPurchaseForTest(ProductId("800000"), Unibill.PurchaseFailureReason.ItemUnavailable);
 		Assert.Contains("message: Purchase Failed!", Play.Run(s, "frames 1"));
 		Unibiller.CompletePurchaseForTest("some.other.product");
 		Play.Run(s, "frames 1");
-		Assert.Equal("15.00k", Play.Screen(s)["label LabelMoney"]);
+		Assert.Equal("90.00k", Play.Screen(s)["label LabelMoney"]);
 	}
 }

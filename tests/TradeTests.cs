@@ -59,7 +59,7 @@ public class TradeTests {
 	public void TradeLivestock () {
 		Session s = Hitched();
 		Tow(s, yard, 270);
-		Assert.True(Play.HasButton(s, "BuyCow") && Play.HasButton(s, "SellAnimals"));
+		Assert.True(Play.Shown(s, "buttons", "BuyCow") && Play.Shown(s, "buttons", "SellAnimals"));
 		float money = Money(s);
 		Play.Run(s, "press BuyCow", "press BuyCow");
 		Assert.Equal(money - 1000, Money(s));
@@ -68,7 +68,7 @@ public class TradeTests {
 		Assert.Equal(money - 1000, Money(s));
 
 		Tow(s, barn_gate, 180);
-		Assert.False(Play.HasButton(s, "BuyCow"));
+		Assert.False(Play.Shown(s, "buttons", "BuyCow"));
 		Play.Run(s, "press UnloadAnimals");
 		Assert.Equal(2, s.LCS.lsc.cows.Count);
 		Assert.Equal("0", Play.Screen(s)["label LabelStorage"]);

@@ -9,23 +9,19 @@ using UnityEngine;
 using Xunit;
 
 public class WorldTests {
-	static bool Panel (Session s, string name) {
-		return Array.IndexOf(Play.Screen(s)["panels"].Split(new string[] { ", " }, StringSplitOptions.None), name) >= 0;
-	}
-
 	// Job 22: Menu pauses and opens the menu; OK applies every setting, cancel none.
 	[Fact]
 	public void SettingsMenu_OkAppliesCancelKeeps () {
 		Session s = Play.NewGame();
 		LevelController l = s.LCS;
 		Play.Run(s, "press Menu");
-		Assert.True(Panel(s, "SettingsMenu"));
-		Assert.False(Panel(s, "SpecialActionsPanel"));
+		Assert.True(Play.Shown(s, "panels", "SettingsMenu"));
+		Assert.False(Play.Shown(s, "panels", "SpecialActionsPanel"));
 		Assert.Equal(0f, Time.deltaTime);	// the frame after the touch ran paused
 		Play.Run(s, "choose QualityMenu Fast", "slide VolumeSlider 0.3", "slide GrowthSpeedSlider 0.5",
 			"toggle ControllerCheckbox on", "toggle TiltSteerCheckbox off", "toggle AutosaveCheckbox on", "press SettingsOK");
-		Assert.False(Panel(s, "SettingsMenu"));
-		Assert.True(Panel(s, "SpecialActionsPanel"));
+		Assert.False(Play.Shown(s, "panels", "SettingsMenu"));
+		Assert.True(Play.Shown(s, "panels", "SpecialActionsPanel"));
 		Assert.True(Time.deltaTime > 0);
 		Assert.Equal(1, l.quality_setting);
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
@@ -41,7 +37,7 @@ public class WorldTests {
 		l.autosave_timer = 5 * 60 - 1;
 		Assert.DoesNotContain("AutoSaved", Play.Run(s, "frames 300"));
 		Play.Run(s, "slide VolumeSlider 0.9", "toggle AutosaveCheckbox off", "press SettingsCancel");
-		Assert.False(Panel(s, "SettingsMenu"));
+		Assert.False(Play.Shown(s, "panels", "SettingsMenu"));
 		Assert.Equal(0.3f, l.volume);
 		Assert.True(l.autosave);
 	}

@@ -2,9 +2,7 @@
 namespace Unibill {
 	public enum PurchaseFailureReason {
 		UserCancelled,
-		ItemUnavailable,
-		BillerNotReady,
-		Unknown
+		ItemUnavailable
 	}
 
 	public class PurchaseFailedEvent {

@@ -1,6 +1,4 @@
 // Stand-in for the billing plug-in's UnibillState (the result of initialising).
 public enum UnibillState {
-	SUCCESS,
-	SUCCESS_WITH_ERRORS,
-	CRITICAL_ERROR
+	SUCCESS
 }

@@ -25,7 +25,6 @@ public static class Unibiller {
 		return counts.TryGetValue(item.Id, out n) ? n : 0;
 	}
 
-	// The store is never reached, so nothing comes of it.
 	// For tests: the store reports a completed purchase.
 	public static void CompletePurchaseForTest (string id) {
 		int n;

@@ -2,14 +2,13 @@
 using UnityEngine;
 
 public class UITable : MonoBehaviour {
-	public float spacing = 40f;
-	public float padding;
+	const float spacing = 40f;
 
 	public void Reposition () {
 		int i = 0;
 		foreach (Transform child in transform) {
 			if (!child.gameObject.activeSelf) continue;
-			child.localPosition = new Vector3(0f, -i * (spacing + padding), 0f);
+			child.localPosition = new Vector3(0f, -i * spacing, 0f);
 			i++;
 		}
 	}

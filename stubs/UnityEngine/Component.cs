@@ -15,15 +15,6 @@ namespace UnityEngine {
 			get { return go.transform; }
 		}
 
-		public string tag {
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
-		public Component GetComponent (Type type) {
-			return go.GetComponent(type);
-		}
-
 		public T GetComponent<T> () {
 			return go.GetComponent<T>();
 		}
@@ -34,14 +25,6 @@ namespace UnityEngine {
 
 		public T[] GetComponentsInChildren<T> () {
 			return go.GetComponentsInChildren<T>();
-		}
-
-		public void SendMessage (string methodName) {
-			go.SendMessage(methodName);
-		}
-
-		public void SendMessage (string methodName, object value) {
-			go.SendMessage(methodName, value);
 		}
 
 		public Rigidbody rigidbody { get { return go.GetComponent<Rigidbody>(); } }

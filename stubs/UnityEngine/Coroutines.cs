@@ -106,7 +106,6 @@ namespace UnityEngine {
 			done = true;
 		}
 
-		public string url { get { return address; } }
 		public bool isDone { get { return done; } }
 		public string error { get { return done ? failure : null; } }
 		public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }

@@ -7,14 +7,12 @@ namespace UnityEngine {
 	public static class Screen {
 		static int w = 1280, h = 720;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static bool fullScreen = true;
 
 		public static int width { get { return w; } }
 		public static int height { get { return h; } }
 		public static void SetResolution (int width, int height, bool full) {
 			w = width;
 			h = height;
-			fullScreen = full;
 		}
 	}
 

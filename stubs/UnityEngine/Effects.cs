@@ -2,7 +2,6 @@
 namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public float volume = 1f;
-		public bool loop;
 		bool playing;
 
 		public bool isPlaying { get { return playing; } }
@@ -29,11 +28,7 @@ namespace UnityEngine {
 		// Name of the playing clip, null when none plays.
 		public string clip;
 
-		public bool isPlaying { get { return clip != null; } }
 		public bool IsPlaying (string name) { return clip == name; }
-		public bool Play (string name) { clip = name; return true; }
-		public void CrossFade (string name) { clip = name; }
 		public void CrossFade (string name, float fadeLength) { clip = name; }
-		public void Stop () { clip = null; }
 	}
 }

@@ -25,10 +25,6 @@ namespace UnityEngine {
 		// The height of the scene's ground, where a driven car's wheels rest.
 		public static float groundHeight;
 
-		public static int frameCount {
-			get { return Time.frame; }
-		}
-
 		public static void Reset () {
 			DropScene();
 			foreach (GameObject g in prefabs.Values) Kill(g);
@@ -94,11 +90,11 @@ namespace UnityEngine {
 			}
 		}
 
-		public static void BeginLoad () {
+		static void BeginLoad () {
 			loading = true;
 		}
 
-		public static void EndLoad () {
+		static void EndLoad () {
 			loading = false;
 			List<Component> list = new List<Component>(load_pending);
 			load_pending.Clear();
@@ -112,10 +108,6 @@ namespace UnityEngine {
 
 		public static void PressButton (string name) {
 			pressed.Add(name);
-		}
-
-		public static void Frames (int n) {
-			for (int i = 0; i < n; i++) Frame();
 		}
 
 		public static void Frame () {

@@ -10,7 +10,7 @@ namespace UnityEngine {
 	}
 
 	public enum RigidbodyInterpolation {
-		None, Interpolate, Extrapolate
+		None, Interpolate
 	}
 
 	public class Rigidbody : Component {
@@ -136,10 +136,6 @@ namespace UnityEngine {
 
 	public static class Physics {
 		internal static Dictionary<long, Collider[]> pairs = new Dictionary<long, Collider[]>();
-
-		public static Collider[] OverlapSphere (Vector3 position, float radius) {
-			return OverlapSphere(position, radius, -1);
-		}
 
 		public static Collider[] OverlapSphere (Vector3 position, float radius, int layerMask) {
 			List<Collider> hits = new List<Collider>();

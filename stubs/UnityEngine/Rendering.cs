@@ -15,10 +15,6 @@ namespace UnityEngine {
 			get { return mats; }
 			set { mats = value == null ? new Material[0] : value; }
 		}
-		public Material[] materials {
-			get { return mats; }
-			set { sharedMaterials = value; }
-		}
 		public Material sharedMaterial {
 			get { return mats.Length > 0 ? mats[0] : null; }
 			set {
@@ -66,17 +62,15 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum LightType { Spot, Directional, Point }
+	public enum LightType { Directional, Point }
 
 	public class Light : Behaviour {
 		public LightType type = LightType.Point;
 		public float intensity = 1f;
-		public Color color = Color.white;
 	}
 
 	public class Camera : Behaviour {
 		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
-		public float depth;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;

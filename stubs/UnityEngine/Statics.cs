@@ -16,10 +16,6 @@ namespace UnityEngine {
 		public static float fixedDeltaTime = 1f / 30;
 		public static float maximumDeltaTime = 1f / 3;
 
-		public static int frameCount {
-			get { return frame; }
-		}
-
 		internal static void Advance () {
 			frame++;
 			deltaTime = Math.Min((1f / 30) * timeScale, maximumDeltaTime);
@@ -96,7 +92,7 @@ namespace UnityEngine {
 	}
 
 	public enum LogType {
-		Error, Assert, Warning, Log, Exception
+		Error, Log, Exception
 	}
 
 	public static class Debug {
@@ -104,10 +100,6 @@ namespace UnityEngine {
 
 		public static void Log (object message) {
 			Write(message == null ? "Null" : message.ToString(), Environment.StackTrace, LogType.Log);
-		}
-
-		public static void LogWarning (object message) {
-			Write(message == null ? "Null" : message.ToString(), Environment.StackTrace, LogType.Warning);
 		}
 
 		public static void LogError (object message) {

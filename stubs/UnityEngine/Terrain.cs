@@ -27,7 +27,6 @@ namespace UnityEngine {
 		public int detailHeight { get { return detail_res; } }
 		public int alphamapWidth { get { return alpha_res; } }
 		public int alphamapHeight { get { return alpha_res; } }
-		public int alphamapLayers { get { return alpha_layers; } }
 
 		public int[,] GetDetailLayer (int xBase, int yBase, int width, int height, int layer) {
 			int[,] d = details[layer], r = new int[height, width];

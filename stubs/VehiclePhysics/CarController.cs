@@ -13,7 +13,6 @@ public abstract class CarController : MonoBehaviour {
 		out float clutchInput, out bool startEngineInput, out int targetGear);
 
 	void Update () {
-		if (drivetrain == null) drivetrain = GetComponent<Drivetrain>();
 		if (drivetrain == null) return;
 		float throttle, brake, steer, handbrake, clutch;
 		bool startEngine;
