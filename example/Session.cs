@@ -165,10 +165,15 @@ public class Session {
 		GameObject me = lcs.inside_vehicle ? lcs.vehicle_driving : lcs.player;
 		Vector3 at = me.transform.position;
 		s.Append(string.Format(CultureInfo.InvariantCulture, "at: {0} ({1:0.0}, {2:0.0}, {3:0.0}) heading {4:0}\n", me.name, at.x, at.y, at.z, me.transform.eulerAngles.y));
-		// Every shown label, and every object that takes a touch (OnPress).
+		// Every shown label, slider, check box and list with its value, and every object that takes a touch (OnPress).
 		List<GameObject> buttons = new List<GameObject>();
 		foreach (MonoBehaviour b in GameObject.FindObjectsOfType<MonoBehaviour>()) {
-			if (b is UILabel && b.gameObject.activeInHierarchy) s.Append("label " + b.name + ": " + ((UILabel)b).text + "\n");
+			if (b.gameObject.activeInHierarchy) {
+				if (b is UILabel) s.Append("label " + b.name + ": " + ((UILabel)b).text + "\n");
+				else if (b is UISlider) s.Append(string.Format(CultureInfo.InvariantCulture, "slider {0}: {1:0.00}\n", b.name, ((UISlider)b).sliderValue));
+				else if (b is UIToggle) s.Append("toggle " + b.name + ": " + (((UIToggle)b).isChecked ? "on" : "off") + "\n");
+				else if (b is UIPopupList) s.Append("choice " + b.name + ": " + ((UIPopupList)b).selection + "\n");
+			}
 			if (b.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) buttons.Add(b.gameObject);
 		}
 		s.Append("buttons: " + Names(buttons) + "\n");

@@ -31,15 +31,21 @@ public class WorldTests {
 		Assert.True(l.use_controller);
 		Assert.False(l.tilt_steer_enabled);
 		Assert.True(l.autosave);
+		Assert.False(Play.Screen(s).ContainsKey("slider GrowthSpeedSlider"));
 
-		// While the menu is open no game time passes: the autosave due in 1 s does not fire.
+		// Reopened, the menu shows the applied values. While it is open no game time passes: the autosave due in 1 s does not fire.
 		Play.Run(s, "press Menu");
+		Assert.Equal("0.50", Play.Screen(s)["slider GrowthSpeedSlider"]);
+		Assert.Equal("on", Play.Screen(s)["toggle AutosaveCheckbox"]);
 		l.autosave_timer = 5 * 60 - 1;
 		Assert.DoesNotContain("AutoSaved", Play.Run(s, "frames 300"));
 		Play.Run(s, "slide VolumeSlider 0.9", "toggle AutosaveCheckbox off", "press SettingsCancel");
 		Assert.False(Play.Shown(s, "panels", "SettingsMenu"));
 		Assert.Equal(0.3f, l.volume);
 		Assert.True(l.autosave);
+		Play.Run(s, "press Menu");
+		Assert.Equal("0.30", Play.Screen(s)["slider VolumeSlider"]);
+		Assert.Equal("on", Play.Screen(s)["toggle AutosaveCheckbox"]);
 	}
 
 	// Job 29: rain and day/night flip on their timers; ambient plays; a message hides after 3 s.
