@@ -45,7 +45,7 @@ public class ActionButtonController : MonoBehaviour {
                 }
             }
             //if an implement is attached to the vehicle and nearby, then show the available implement buttons
-            if(LCS.current_VCS.ImplementAttached()) {
+            if(LCS.current_VCS && LCS.current_VCS.ImplementAttached()) {
                 foreach (GameObject child in LCS.current_VCS.GetImplementControlOptions()) {
                     number_buttons_shown++;
                 }
@@ -102,7 +102,7 @@ public class ActionButtonController : MonoBehaviour {
                             number_buttons_shown++;
                         }
                     }
-                    if (LCS.current_VCS.ImplementAttached()) {
+                    if (LCS.inside_vehicle && LCS.current_VCS.ImplementAttached()) {
                         foreach (GameObject child in LCS.current_VCS.GetImplementControlOptions()) {
                             child.SetActive(true);
                             number_buttons_shown++;

@@ -29,7 +29,7 @@ public class AnimalTrigger : MonoBehaviour {
 
 	void Update () {
 		if (LCS.inside_vehicle){
-			if (trailer != null){
+			if (trailer != null && LCS.implement_attached == trailer.transform.root.gameObject){
 				LCS.button_unloadanimals.SetActive(true); i_set_unloadanimals = true;
 				// A load button appears only when this trigger allows that type and the barn has
 				// at least one of them.

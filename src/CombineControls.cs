@@ -255,6 +255,7 @@ public class CombineControls : MonoBehaviour {
 			}
 			implement_connected = false; //set variables back to default
 			connected_implement = null;
+			ICS = null;
 			LCS.implement_attached = null;
 		}
 	}

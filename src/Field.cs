@@ -236,9 +236,10 @@ public class Field : MonoBehaviour
 					{
 						if (pt == -1)
 						{
-							// The first plant's type becomes the reference for the section. pt is
-							// later used to pick the merged soil material.
+							// The first plant's type and sprayed flag become the reference for the
+							// section. pt is later used to pick the merged soil material.
 							pt = field_foliage_list[i].foliage_type;
+							spray_setting = field_foliage_list[i].sprayed;
 						}
 						else if (pt != field_foliage_list[i].foliage_type || spray_setting != field_foliage_list[i].sprayed)
 						{
@@ -372,7 +373,7 @@ public class Field : MonoBehaviour
 	{
 		int action_return = -1;
 		int index = -1;
-		// This uses count, the number of children recorded in Start, not the list length.
+		// This uses count, the number of children recorded in Start or OnDeserialized, not the list length.
 		for (int i = 0; i < count; ++i)
 		{
 			if (field_children[i] == plant)
@@ -807,9 +808,10 @@ public class Field : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The plant list comes back from the save without transforms or materials. This rebuilds both
-	/// by walking the hierarchy in the same order as Start. It assumes the saved list is the same
-	/// length and in the same order as the scene's plants.
+	/// The plant list comes back from the save without transforms or materials, and Start left
+	/// field_children empty. This rebuilds them by walking the hierarchy in the same order as
+	/// Start. It assumes the saved list is the same length and in the same order as the scene's
+	/// plants.
 	/// </summary>
 	public void OnDeserialized()
 	{
@@ -853,6 +855,7 @@ public class Field : MonoBehaviour
 			
 			foreach (Transform plant in section)
 			{
+				field_children.Add(plant.gameObject);
 				field_foliage_list[ind].plant_transform = plant;
 				field_foliage_list[ind].mats = null;
 				// A new four-slot array replaces the one in sharedMaterials, so the saved stage is
@@ -871,5 +874,6 @@ public class Field : MonoBehaviour
 			}
 			sec++;
 		}
+		count = field_children.Count;
 	}
 }

@@ -901,6 +901,8 @@ public class FieldController : MonoBehaviour
 					foliage_type[z, x] = 3;
 				}else if(new_type >= 17 && new_type <= 19){
 					foliage_type[z, x] = 4;		
+				}else if(new_type == 100 || new_type == 200 || new_type == 300 || new_type == 400){
+					foliage_type[z, x] = new_type / 100;
 				}
 			}		
 		}

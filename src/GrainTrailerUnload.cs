@@ -40,9 +40,11 @@ public class GrainTrailerUnload : MonoBehaviour {
 							}
 							unloading = true;
 							TCS.seed_type = CCS.seed_type;
-							TCS.storage += 100.0f * Time.deltaTime;
+							// Only what fits in the trailer leaves the source.
+							float moved = Mathf.Min(100.0f * Time.deltaTime, TCS.max_storage - TCS.storage);
+							TCS.storage += moved;
 							TCS.storage = Mathf.Clamp(TCS.storage, 0, TCS.max_storage);
-							CCS.storage -= 100.0f * Time.deltaTime;
+							CCS.storage -= moved;
 							CCS.storage = Mathf.Clamp(CCS.storage, 0, CCS.max_storage);
 						} else {
 							TCS.LCS.ShowMessage("Can't Mix Grain Types");
@@ -87,9 +89,11 @@ public class GrainTrailerUnload : MonoBehaviour {
 							}
 							unloading = true;
 							TCS.seed_type = OTCS.seed_type;
-							TCS.storage += 100.0f * Time.deltaTime;
+							// Only what fits in the trailer leaves the source.
+							float moved = Mathf.Min(100.0f * Time.deltaTime, TCS.max_storage - TCS.storage);
+							TCS.storage += moved;
 							TCS.storage = Mathf.Clamp(TCS.storage, 0, TCS.max_storage);
-							OTCS.storage -= 100.0f * Time.deltaTime;
+							OTCS.storage -= moved;
 							OTCS.storage = Mathf.Clamp(OTCS.storage, 0, OTCS.max_storage);
 						} else {
 							TCS.LCS.ShowMessage("Can't Mix Grain Types");

@@ -85,6 +85,10 @@ public class HeaderControls : MonoBehaviour {
 			// Harvest the field if isn't full
 			if(is_active && CCS.storage < CCS.max_storage) {
 				foreach(Collider field_collider in field_colliders) {
+					// Once the combine is full, the colliders left cut nothing.
+					if(CCS.storage >= CCS.max_storage) {
+						break;
+					}
 					// Each collider harvests separately, so a header with two colliders can take
 					// two harvests per frame.
 					harvest_return = LCS.field_controller_script.Harvest(field_collider.bounds, CCS.seed_type, is_cornhead, is_draper);

@@ -321,6 +321,8 @@ public class LevelController : MonoBehaviour {
 
 		//Attempt to fix problem on newer devices
 		Application.targetFrameRate = 30;
+		// The first frame's real time counts from here.
+		last_dt = DateTime.Now;
 	}
 	
 	void Update () {
@@ -358,7 +360,7 @@ public class LevelController : MonoBehaviour {
 			field_controller_script = field1_controller_script;
 		}
 
-		real_deltatime = DateTime.Now.Subtract(last_dt).Milliseconds/1000f;
+		real_deltatime = (float)DateTime.Now.Subtract(last_dt).TotalMilliseconds/1000f;
 		last_dt = DateTime.Now;
 
 		if (!settings_menu.activeSelf) {
@@ -863,6 +865,8 @@ public class LevelController : MonoBehaviour {
 			Time.timeScale = 1;
 			QualitySettings.SetQualityLevel(quality_setting, true);
 			if (quality_setting == 0) {
+				Screen.SetResolution((int)(screen_width/2f), (int)(screen_height/2f), true);
+			} else if (quality_setting == 1) {
 				Screen.SetResolution((int)(screen_width*0.6666667f), (int)(screen_height*0.6666667f), true);
 			} else {
 				Screen.SetResolution(screen_width, screen_height, true);

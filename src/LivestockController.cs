@@ -106,8 +106,8 @@ public class LivestockController : MonoBehaviour {
 				}
 			}
 			// Example: cows at 500 and 1000 average a gain of 250, giving 250/1000*100 = 25; the
-			// divisor is 1000 although the gain range is 500 to 1500.
-			cow_growth = cow_growth/cows.Count;
+			// divisor is 1000 although the gain range is 500 to 1500. With the last cow dead it is 0.
+			cow_growth = cows.Count > 0 ? cow_growth/cows.Count : 0;
 			cow_growth = cow_growth/1000*100;
 		}
 		if (sheep.Count > 0){
@@ -128,7 +128,7 @@ public class LivestockController : MonoBehaviour {
 					break;
 				}
 			}
-			sheep_growth = sheep_growth/sheep.Count;
+			sheep_growth = sheep.Count > 0 ? sheep_growth/sheep.Count : 0;
 			sheep_growth = sheep_growth/130*100;
 		}
 
@@ -150,7 +150,7 @@ public class LivestockController : MonoBehaviour {
 					break;
 				}
 			}
-			pig_growth = pig_growth/pigs.Count;
+			pig_growth = pigs.Count > 0 ? pig_growth/pigs.Count : 0;
 			pig_growth = pig_growth/220*100;
 		}
 

@@ -26,10 +26,10 @@ public class LivestockYard : MonoBehaviour
 	void Update()
 	{	
 		// The buttons are forced off every frame unless the player is in a vehicle with an
-		// implement attached and a trailer is registered.
+		// implement attached and that implement is the trailer registered in the yard.
 		if(LCS.inside_vehicle && LCS.implement_attached != null)
 		{
-			if(trailer != null)
+			if(trailer != null && LCS.implement_attached == trailer.transform.root.gameObject)
 			{
 				LCS.button_buy_cows.SetActive(true);
 				LCS.button_buy_sheep.SetActive(true);

@@ -96,6 +96,10 @@ public class PlanterControls : MonoBehaviour {
 		// Plant if implement is active and has storage
 		if(is_active && storage > 0.0f) {
 			foreach(Collider field_collider in field_colliders) {
+				// Once the seed is used up, the colliders left plant nothing.
+				if(storage <= 0.0f) {
+					break;
+				}
 				// Plant returns the amount sown, which is taken from storage per collider.
 				storage -= LCS.field_controller_script.Plant(field_collider.bounds, seed_type);
 

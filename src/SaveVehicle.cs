@@ -203,11 +203,13 @@ public class SaveVehicle : MonoBehaviour {
 			parser.AddSetting(UOID, "is_vehicle", "false");
 			parser.AddSetting(UOID, "is_implement", "true");
 			// A baler also saves its wagon in the same run, because the wagon is referred to only
-			// by UOID. Each nested Save copies the file over vehicles.sav itself, and the outer
-			// Save copies it again afterwards.
-			if (_hc.is_baler) {
+			// by UOID. The baler's section is written first and the file read again after the
+			// wagon's Save, so the outer Save keeps the wagon's section when it copies the file.
+			if (_hc.is_baler && _hc.attached_wagon != null) {
 				parser.AddSetting(UOID, "attached_wagon_id", _hc.attached_wagon.GetComponent<SaveVehicle>().UOID);
+				parser.SaveSettings();
 				_hc.attached_wagon.GetComponent<SaveVehicle>().Save();
+				parser = new IniParser(Application.persistentDataPath + "/temp_vehicles.sav");
 			}
 		}
 		parser.SaveSettings();

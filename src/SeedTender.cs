@@ -46,12 +46,18 @@ public class SeedTender : MonoBehaviour {
 				LCS.button_fill_wheat.SetActive(false);
 				LCS.button_fill_grass.SetActive(false);
 				i_set = false;
-				// Buttons are only hidden by the tender that showed them, tracked by i_set.
-				planter_only = false;
+				// Buttons are only hidden by the tender that showed them, tracked by i_set. A planter
+				// still in the zone keeps its kind while the driver is out or it is unhitched.
+				if(num_trigs <= 0) {
+					planter_only = false;
+				}
 			}
 			
-			// Reset null case
-			num_trigs = 0;
+			// Reset null case: a count below zero, or the planter is gone (sold). A planter left
+			// in the zone stays counted, since no enter event fires when it is driven again.
+			if(num_trigs < 0 || implement == null) {
+				num_trigs = 0;
+			}
 		}
 		
 	}

@@ -9,6 +9,7 @@ public class TreeToBillboard : MonoBehaviour {
 	public GameObject objectToRender; // assign a game object in the inspector, this code will snap a pic of it framing it in the camera and then save it to a png
 	public int imageWidth = 512;
 	public int imageHeight = 512;
+	GameObject theTree; // the copy at the origin that the camera frames
 
 	// Use this for initialization
 	void Start () {
@@ -25,7 +26,7 @@ public class TreeToBillboard : MonoBehaviour {
 			theLight.transform.localEulerAngles = new Vector3(90, 0, 0);
 			
 			//instatiate the tree
-			GameObject theTree = (GameObject)Instantiate(objectToRender, Vector3.zero, Quaternion.Euler(0,0,0));
+			theTree = (GameObject)Instantiate(objectToRender, Vector3.zero, Quaternion.Euler(0,0,0));
 			
 			StartCoroutine("ConvertToImage"); //run the coroutine
 
@@ -52,8 +53,9 @@ public class TreeToBillboard : MonoBehaviour {
 		
 		cam.rect = new Rect(0, 0, rw, rh); //position the camera around the viewport area
 		
-		// adjust the clip panes and camera size to fit the object
-		Bounds bb = objectToRender.GetComponent<Renderer>().bounds;
+		// adjust the clip panes and camera size to fit the copy, the camera kept at its distance but centred on it
+		Bounds bb = theTree.GetComponent<Renderer>().bounds;
+		cam.transform.position = new Vector3(bb.center.x, bb.center.y, cam.transform.position.z);
 		cam.nearClipPlane = 0.5f;
 		
 		// Reaches the origin plane from a camera on negative z, plus the object's depth and a
@@ -93,8 +95,9 @@ public class TreeToBillboard : MonoBehaviour {
 			for (int x = 0; x < imageWidth; x++) {
 				
 				Color c = tex.GetPixel(x, y);
-				// An exact RGB match, so blended edge pixels stay opaque.
-				if ( c.r == bCol.r && c.g == bCol.g && c.b == bCol.b)
+				// A match within one 8-bit step (the texture holds 8-bit channels), so blended edge
+				// pixels stay opaque.
+				if ( Mathf.Abs(c.r - bCol.r) < 1f/255 && Mathf.Abs(c.g - bCol.g) < 1f/255 && Mathf.Abs(c.b - bCol.b) < 1f/255)
 				{
 					tex.SetPixel( x,  y,  alpha);
 				}

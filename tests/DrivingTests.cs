@@ -225,6 +225,11 @@ public class DrivingTests {
 		Place(combine, reach + new Vector3(0, 0, -0.5f), 0);
 		Play.Run(s, "frames 10");
 		Assert.True(Play.Shown(s, "buttons", "AttachImplement"));
+		// Hitched and left again, the header no longer takes the combine's speed.
+		Play.Run(s, "press AttachImplement", "press ActionButton", "press DetachImplement", "press ShiftUpButton", "stick 0 1", "frames 30");
+		Assert.Null(s.LCS.implement_attached);
+		Assert.NotEqual("0", Play.Screen(s)["label LabelSpeed"]);
+		Assert.Equal(0f, header.GetComponent<HeaderControls>().vehicle_speed);
 	}
 
 	// A fuel tanker cannot buy fuel, and a player without the money for a frame's worth gets none.

@@ -90,6 +90,13 @@ public class FieldWorkTests {
 		Play.Run(s, "hold FillSeederCorn 60");
 		Assert.InRange(pc.storage, 150f, 250f);
 		Assert.InRange(money - s.LCS.player_money, pc.storage * s.LCS.seed_price - 0.1f, pc.storage * s.LCS.seed_price + 0.1f);
+		// Out and back in, then unhitched and hitched again, still at the tender: its corn button comes back.
+		Play.Run(s, "press ActionButton", "press VehicleExit", "walk CASEIH956XL", "press VehicleEnter");
+		Assert.True(Play.Shown(s, "buttons", "FillSeederCorn"));
+		Play.Run(s, "press ActionButton", "press DetachImplement", "frames 8", "press AttachImplement");
+		Assert.Same(pc.gameObject, s.LCS.implement_attached);
+		Assert.True(Play.Shown(s, "buttons", "FillSeederCorn"));
+		Assert.False(Play.Shown(s, "buttons", "FillSeederWheat"));
 		Play.Run(s, "press ActionButton", "hold LowerImplement 70");
 		Place(s, 95, 20);
 		float seed = pc.storage;

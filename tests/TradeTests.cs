@@ -85,6 +85,15 @@ public class TradeTests {
 		Assert.Equal(money + (weight - 500) * 1.5f + 500, Money(s), 2);
 		Assert.Empty(Trailer().animals);
 		Assert.Equal(0, Trailer().animal_type);
+
+		// Unhitched in the yard, then hitched to the grain wagon in the lot: no trade buttons for it.
+		Play.Run(s, "press ActionButton", "press DetachImplement");
+		Transform truck = GameObject.Find("F250").transform;
+		GameObject wagon = GameObject.Find("grain_wagon");
+		truck.position += wagon.GetComponent<ImplementController>().GetHitchPosition().position - truck.GetComponent<TruckControls>().hitch.transform.position;
+		Play.Run(s, "frames 10", "press AttachImplement");
+		Assert.Same(wagon, s.LCS.implement_attached);
+		Assert.False(Play.Shown(s, "buttons", "BuyCow") || Play.Shown(s, "buttons", "SellAnimals"));
 	}
 
 	// Trailer holds 10 head, the barn 60 sheep; what the barn refuses stays on the trailer; a load is never mixed.

@@ -95,6 +95,17 @@ public class WorldTests {
 		Match m = Regex.Match(text, @"^(\d+)FPS @ \(720\)$");
 		Assert.True(m.Success, text);
 		Assert.InRange(int.Parse(m.Groups[1].Value), 5, 110);
+
+		// Just refreshed, then a pause of over a second: the next frames count all of it and refresh the label.
+		label.text = "";
+		for (int i = 0; i < 100 && label.text == ""; i++) {
+			s.Command("frames 1");
+			Thread.Sleep(10);
+		}
+		label.text = "";
+		Thread.Sleep(1100);
+		s.Command("frames 2");
+		Assert.NotEqual("", label.text);
 	}
 
 	static Field PlantField () {
@@ -199,9 +210,20 @@ public class WorldTests {
 		}
 		Assert.True(Camera.main.orthographic);
 		Assert.InRange(Camera.main.orthographicSize, 4.03f, 4.05f);
+		// The tree stands at (-20, 0, 20); the camera frames its copy at the origin (8 high, 4 deep) from z -6.
+		Assert.Equal(new Vector3(0, 4, -6), Camera.main.transform.position);
+		Assert.InRange(Camera.main.farClipPlane, 17.9f, 18.1f);
 		byte[] png = File.ReadAllBytes(Path.Combine(trees, "tree.png"));
 		Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png[0..4]);
 		Assert.Equal(new byte[] { 0, 0, 2, 0, 0, 0, 2, 0 }, png[16..24]);	// 512 x 512
+		// The sky blue background (not a whole number of 8-bit steps) is saved transparent: the first pixel's alpha.
+		int idat = png.AsSpan().IndexOf("IDAT"u8);
+		int length = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(idat - 4));
+		using (System.IO.Compression.ZLibStream z = new System.IO.Compression.ZLibStream(new MemoryStream(png, idat + 4, length), System.IO.Compression.CompressionMode.Decompress)) {
+			byte[] row = new byte[5];
+			z.ReadExactly(row);
+			Assert.Equal(0, row[4]);
+		}
 	}
 
 	// Job 34: the main camera's edge effect hands the shader the square of its threshold every frame.
