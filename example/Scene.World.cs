@@ -1,6 +1,6 @@
 // The world part of the scene: fields, barn, dealership and the places machines drive into.
 //
-// Where things stand (y up, metres; the world map of the team contract):
+// Where things stand (y up, metres):
 //   ground_mesh             (0, -0.5, 0)     box 1000 x 1 x 1000, not a trigger, layer 0
 //   house_spawn             (0, 1, 0)        (Scene.cs)
 //   machine lot             x -15..-75, z -10..-110 (LevelController.ResetVehiclePos)

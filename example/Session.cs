@@ -1,4 +1,4 @@
-// The start: builds the scene, runs frames and takes a player's commands (see DESIGN.md "The start").
+// The start: builds the scene, runs frames and takes a player's commands (see README.md, "Start").
 using System;
 using System.Collections.Generic;
 using System.Globalization;

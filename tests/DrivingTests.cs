@@ -1,4 +1,4 @@
-// Jobs 3-6 and 21 through the start: enter and leave machines, drive, hitch, ride a trailer, refuel.
+// Through the start: enter and leave machines, drive, hitch, ride a trailer, refuel.
 using System;
 using UnityEngine;
 using Xunit;

@@ -1,5 +1,5 @@
-// Field work through the start: till (job 7), plant and buy seed (8), spray (9), growth (10), harvest (11),
-// header on its trailer (13). Hitching is job 5's own test and the lot is ~150 m from the fields, so a machine
+// Field work through the start: till, plant and buy seed, spray, growth, harvest, header on its trailer.
+// Hitching has its own test (DrivingTests) and the lot is ~150 m from the fields, so a machine
 // is set where the player would have driven it (its hitch on the implement's, or at a field's edge facing +x);
 // the work itself is done with the buttons and the stick.
 using System;

@@ -1,4 +1,4 @@
-// Jobs 12 (move grain), 14 (grain market), 15 (make hay), 16 (use hay), through the start.
+// Moving grain, the grain market, making hay and using hay, through the start.
 // Machines are put in place by transform where a player would drive them: driving distances follow
 // Time.timeScale, which LevelController sets from the wall clock, so a driven route is not repeatable.
 using System;
@@ -206,7 +206,7 @@ public class GrainHayTests {
 		Transform tractor = EnterTractor(s);
 		HaymakingControls baler = Find("JD348").GetComponent<HaymakingControls>();
 		Hitch(s, tractor, baler.gameObject);
-		baler.storage = 4; // four bales made (job 15)
+		baler.storage = 4; // four bales made
 		Place(s, tractor, -50, 60, 90); // the wagon in the hay trigger
 		Assert.True(Play.Shown(s, "buttons", "SellHay"));
 		Assert.True(Play.Shown(s, "buttons", "UnloadHay"));

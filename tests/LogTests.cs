@@ -1,4 +1,4 @@
-// Job 27 (the error log) and issue 5 item 2 (an exception's entry written once).
+// The error log, and an exception's entry written once.
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Shared by the job tests: a start on a fresh data folder, and the screen read as key: value lines.
+// Shared by the tests: a start on a fresh data folder, and the screen read as key: value lines.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 1, 2, 23-26: new game, continue, save and autosave, reset vehicles, old-save conversion, in-app purchase.
+// New game, continue, save and autosave, reset vehicles, old-save conversion, in-app purchase.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,14 +44,14 @@ public class SaveTests {
 		Assert.Contains("version\t1.2", File.ReadAllText(Path.Combine(dir, "playerprefs.txt")));
 	}
 
-	// Job 2: money, the bought machine, settings, a machine's fuel, field cells and the herd come back as saved.
+	// Continue: money, the bought machine, settings, a machine's fuel, field cells and the herd come back as saved.
 	[Fact]
 	public void Continue_BringsBackMoneyMachinesSettingsFuelFieldAndHerd () {
 		string dir = Play.NewDir();
 		Session s = new Session(dir);
 		Play.Run(s, "press Menu", "slide GrowthSpeedSlider 0.5", "press SettingsOK",
 			"walk F250", "press VehicleEnter", "press ShiftUpButton", "stick 0 1", "frames 200", "stick 0 0", "press ActionButton", "press VehicleExit");
-		// As a planter and a trip to the barn would have left them (jobs 8 and 17).
+		// As a planter and a trip to the barn would have left them.
 		int planted = s.LCS.field1_controller_script.Plant(new Bounds(new Vector3(110, 0, 10), new Vector3(4, 1, 4)), 1);
 		s.LCS.lsc.AddAnimal(1, 612.5f);
 		s.LCS.lsc.feed_supply_cows = 42;

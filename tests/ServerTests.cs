@@ -1,4 +1,4 @@
-// Issue 6 with jobs 27 and 28: the game's two web requests answered by the game-server stand-in on a free loopback port.
+// The game's two web requests answered by the game-server stand-in on a free loopback port.
 using System;
 using System.IO;
 using System.Net;

@@ -1,4 +1,4 @@
-// Jobs 17-20 (trade and keep livestock, dealership, buy a field), through the start.
+// Trading and keeping livestock, the dealership and buying a field, through the start.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 22 and 29-34: settings menu, weather and messages, frame-rate label, plant-object field, facing plants, billboard, edge effect.
+// Settings menu, weather and messages, frame-rate label, plant-object field, facing plants, billboard, edge effect.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 public class WorldTests {
-	// Job 22: Menu pauses and opens the menu; OK applies every setting, cancel none.
+	// Menu pauses and opens the menu; OK applies every setting, cancel none.
 	[Fact]
 	public void SettingsMenu_OkAppliesCancelKeeps () {
 		Session s = Play.NewGame();
@@ -48,7 +48,7 @@ public class WorldTests {
 		Assert.Equal("on", Play.Screen(s)["toggle AutosaveCheckbox"]);
 	}
 
-	// Job 29: rain and day/night flip on their timers; ambient plays; a message hides after 3 s.
+	// Rain and day/night flip on their timers; ambient plays; a message hides after 3 s.
 	[Fact]
 	public void Weather_RainSkyAmbientAndMessages () {
 		Session s = Play.NewGame();
@@ -74,7 +74,7 @@ public class WorldTests {
 		Assert.InRange(Time.time - t0, 2.9f, 3.3f);
 	}
 
-	// Job 30: with frames of ~10 ms wall clock the label reads "N FPS @ (screen height)", refreshed every 0.5 s.
+	// With frames of ~10 ms wall clock the label reads "N FPS @ (screen height)", refreshed every 0.5 s.
 	[Fact]
 	public void FpsLabel_RateAndHeightEveryHalfSecond () {
 		Session s = Play.NewGame();
@@ -112,7 +112,7 @@ public class WorldTests {
 		return GameObject.Find("plant_field").GetComponent<Field>();
 	}
 
-	// Job 31 (and issue 5 item 3): soybeans planted, sprayed, a stage after 150 s, harvested with the stage-6 look, removed.
+	// The plant-object field: soybeans planted, sprayed, a stage after 150 s, harvested with the stage-6 look, removed.
 	[Fact]
 	public void PlantField_PlantSprayGrowHarvestRemove () {
 		Session s = Play.NewGame();
@@ -150,7 +150,7 @@ public class WorldTests {
 		Assert.Same(f.invisible, plant.renderer.sharedMaterials[3]);
 	}
 
-	// Job 31's refusals: planted soil keeps its crop, spraying once and only while growing, harvest only ripe and unmixed.
+	// The plant-object field's refusals: planted soil keeps its crop, spraying once and only while growing, harvest only ripe and unmixed.
 	[Fact]
 	public void PlantField_Refusals () {
 		Session s = Play.NewGame();
@@ -172,7 +172,7 @@ public class WorldTests {
 		Assert.Equal(11, f.FoliageAction(plant, "harvest", 1, 0));
 	}
 
-	// Job 32: plants shown turn to face the camera after a second; those of a bare section (not drawn) stay.
+	// Plants shown turn to face the camera after a second; those of a bare section (not drawn) stay.
 	[Fact]
 	public void PlantsFaceTheCameraWhileVisible () {
 		Session s = Play.NewGame();
@@ -194,7 +194,7 @@ public class WorldTests {
 		Assert.True(Quaternion.Angle(Quaternion.identity, hidden.rotation) < 0.01f);
 	}
 
-	// Job 33: started from a folder holding the game project's tree folder, the billboard tool saves tree.png there.
+	// Started from a folder holding the game project's tree folder, the billboard tool saves tree.png there.
 	[Fact]
 	public void TreeBillboard_SavesPng () {
 		string dir = Play.NewDir();
@@ -226,7 +226,7 @@ public class WorldTests {
 		}
 	}
 
-	// Job 34: the main camera's edge effect hands the shader the square of its threshold every frame.
+	// The main camera's edge effect hands the shader the square of its threshold every frame.
 	[Fact]
 	public void EdgeDetect_SquaredThresholdEachFrame () {
 		Session s = Play.NewGame();
