@@ -5,7 +5,7 @@
 using UnityEngine;
 
 public static partial class Prefabs {
-	static Color sky = new Color(0.55f, 0.7f, 0.9f);
+	internal static Color sky = new Color(0.55f, 0.7f, 0.9f);
 
 	public static void RegisterAll () {
 		EngineHost.BeginPrefab();

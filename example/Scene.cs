@@ -7,7 +7,7 @@ public static partial class Scene {
 	public static void Build () {
 		GameObject cam = Kit.Obj("Main Camera", null, new Vector3(0, 3, -6));
 		cam.tag = "MainCamera";
-		Kit.Add<Camera>(cam).backgroundColor = new Color(0.55f, 0.7f, 0.9f);
+		Kit.Add<Camera>(cam).backgroundColor = Prefabs.sky;
 		Kit.Add<EdgeDetectEffect>(cam);
 
 		GameObject lc = Kit.Obj("LevelController", null, Vector3.zero);

@@ -188,7 +188,7 @@ public class AnimalController : MonoBehaviour {
 		}
 
 		// Arrival radius is 0.5 units; inside it the animal stops and waits.
-		if (Vector3.Distance(transform.position, current_waypoint) > 0.5f){
+		if (Vector3.Distance(transform.position, current_waypoint) > walk_distance){
 			if (!animation.IsPlaying("Walk")){
 				animation.CrossFade("Walk",1);
 			}
@@ -238,7 +238,7 @@ public class AnimalController : MonoBehaviour {
 		}
 
 		// Gait is picked by distance: trot beyond 10 units, walk beyond 0.5, otherwise arrive.
-		if (Vector3.Distance(transform.position, current_waypoint) > 10){
+		if (Vector3.Distance(transform.position, current_waypoint) > trot_distance){
 			if (!animation.IsPlaying("Trot")){
 				animation.CrossFade("Trot",1);
 			}
@@ -246,7 +246,7 @@ public class AnimalController : MonoBehaviour {
 			transform.Translate(Vector3.forward*Time.deltaTime*cur_speed);
 			transform.rotation = Quaternion.Slerp(transform.rotation, newdir, Time.deltaTime*1*cur_speed);
 		}else
-		if (Vector3.Distance(transform.position, current_waypoint) > 0.5f){
+		if (Vector3.Distance(transform.position, current_waypoint) > walk_distance){
 			if (!animation.IsPlaying("Walk")){
 				animation.CrossFade("Walk",1);
 			}
@@ -304,7 +304,7 @@ public class AnimalController : MonoBehaviour {
 		}
 
 		// Run beyond 30 units, then fall back to trot and walk as the target gets closer.
-		if (Vector3.Distance(transform.position, current_waypoint) > 30){
+		if (Vector3.Distance(transform.position, current_waypoint) > run_distance){
 			if (!animation.IsPlaying("Run")){
 				animation.CrossFade("Run",1);
 			}
@@ -312,7 +312,7 @@ public class AnimalController : MonoBehaviour {
 			transform.Translate(Vector3.forward*Time.deltaTime*cur_speed);
 			transform.rotation = Quaternion.Slerp(transform.rotation, newdir, Time.deltaTime*1*cur_speed);
 		}else
-		if (Vector3.Distance(transform.position, current_waypoint) > 10){
+		if (Vector3.Distance(transform.position, current_waypoint) > trot_distance){
 			if (!animation.IsPlaying("Trot")){
 				// Animals without a trot animation keep the Run clip for the middle band, though
 				// the state flags still read trotting.
@@ -326,7 +326,7 @@ public class AnimalController : MonoBehaviour {
 			transform.Translate(Vector3.forward*Time.deltaTime*cur_speed);
 			transform.rotation = Quaternion.Slerp(transform.rotation, newdir, Time.deltaTime*1*cur_speed);
 		}else
-		if (Vector3.Distance(transform.position, current_waypoint) > 0.5f){
+		if (Vector3.Distance(transform.position, current_waypoint) > walk_distance){
 			if (!animation.IsPlaying("Walk")){
 				animation.CrossFade("Walk",1);
 			}

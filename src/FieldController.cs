@@ -787,7 +787,7 @@ public class FieldController : MonoBehaviour
 		{
 			for(int z = 0; z < detail_height; z++)
 			{
-				for(int detail = 0; detail < 20; detail++)
+				for(int detail = 0; detail < detail_map.Length; detail++)
 				{
 					if(foliage_type[z, x] == 0)
 					{

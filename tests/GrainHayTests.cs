@@ -65,7 +65,7 @@ public class GrainHayTests {
 		Assert.Equal(0f, wagon.storage);
 		Assert.Equal(0, wagon.seed_type);
 		// (the last frame pays a whole frame's 100 units though less was left)
-		Assert.InRange(Money(s) - before, left * 3 - 0.1f, left * 3 + 60f);
+		Assert.InRange(Money(s) - before, left * s.LCS.grain_price - 0.1f, left * s.LCS.grain_price + 60f);
 	}
 
 	[Fact]
