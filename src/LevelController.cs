@@ -1002,7 +1002,7 @@ public class LevelController : MonoBehaviour {
 			//Load Vehicles Into Dealership in same manner as Loadgame()
 			List<string> vehicle_names = new List<string>();
 			List<string> implement_names = new List<string>();
-			DealershipPanel dsc = dealership_panel.GetComponent<DealershipPanel>();
+			DealershipPanel dealership_panel_script = dealership_panel.GetComponent<DealershipPanel>();
 
 			//Get the original names and then remove the vehicles (these will be changed later)
 			foreach(GameObject v in GameObject.FindGameObjectsWithTag("Vehicle")) {
@@ -1022,11 +1022,11 @@ public class LevelController : MonoBehaviour {
 			active_implements.Clear();
 			
 			foreach (string v in vehicle_names) {
-				dsc.PerformAction(v.ToLower() + "_buy");
+				dealership_panel_script.PerformAction(v.ToLower() + "_buy");
 			}
 
 			foreach (string i in implement_names) {
-				dsc.PerformAction(i.ToLower() + "_buy");
+				dealership_panel_script.PerformAction(i.ToLower() + "_buy");
 			}
 
 			//Reposition the Vehicles, this is normally how LoadGame works, so should work again

@@ -264,12 +264,12 @@ public class TrailerControls : MonoBehaviour {
     public void LoadAnimal(int type) {
         if (type == animal_type || animal_type == 0) {
             if (storage < max_storage) {
-                float search_for_animal = LCS.lsc.LoadAnimal(type);
+                float animal_weight = LCS.lsc.LoadAnimal(type);
                 // A return value of 0 or less means no animal of that type was available to load.
-                if (search_for_animal > 0) {
+                if (animal_weight > 0) {
                     animal_type = type;
                     animals.Add(new Animal());
-                    animals[animals.Count - 1].weight = search_for_animal;
+                    animals[animals.Count - 1].weight = animal_weight;
                     storage++;
                 }
             } else {

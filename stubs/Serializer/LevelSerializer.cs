@@ -91,7 +91,7 @@ public static class LevelSerializer {
 		foreach (string tag in Tags) {
 			foreach (GameObject go in GameObject.FindGameObjectsWithTag(tag)) {
 				Vector3 p = go.transform.position;
-				sb.Append(go.name).Append('|').Append(tag).Append('|').Append(F(p.x)).Append('|').Append(F(p.y)).Append('|').Append(F(p.z)).Append('\n');
+				sb.Append(go.name).Append('|').Append(tag).Append('|').Append(FloatText(p.x)).Append('|').Append(FloatText(p.y)).Append('|').Append(FloatText(p.z)).Append('\n');
 			}
 		}
 		SaveEntry e = new SaveEntry();
@@ -117,7 +117,7 @@ public static class LevelSerializer {
 			if (parts.Length != 5) continue;
 			GameObject go = new GameObject(parts[0]);
 			go.tag = parts[1];
-			go.transform.position = new Vector3(P(parts[2]), P(parts[3]), P(parts[4]));
+			go.transform.position = new Vector3(ParseFloat(parts[2]), ParseFloat(parts[3]), ParseFloat(parts[4]));
 			made.Add(go);
 		}
 		IsDeserializing = false;
@@ -141,11 +141,11 @@ public static class LevelSerializer {
 		}
 	}
 
-	static string F (float v) {
+	static string FloatText (float v) {
 		return v.ToString("R", CultureInfo.InvariantCulture);
 	}
 
-	static float P (string s) {
+	static float ParseFloat (string s) {
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
 }

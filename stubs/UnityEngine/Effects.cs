@@ -26,9 +26,9 @@ namespace UnityEngine {
 
 	public class Animation : Behaviour {
 		// Name of the playing clip, null when none plays.
-		public string clip;
+		string playing;
 
-		public bool IsPlaying (string name) { return clip == name; }
-		public void CrossFade (string name, float fadeLength) { clip = name; }
+		public bool IsPlaying (string name) { return playing == name; }
+		public void CrossFade (string name, float fadeLength) { playing = name; }
 	}
 }
