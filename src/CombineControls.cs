@@ -33,14 +33,14 @@ public class CombineControls : MonoBehaviour {
 	public Material wheat_plane; //material if wheat in storage tank
 	public Material soybeans_plane; //material if soybeans in stroage tank
 	public GameObject hitch; //the hitch pivot between feeder and implement
-	public UnityEngine.CharacterJoint hitch_joint; //joint created between feeder and implement
+	public CharacterJoint hitch_joint; //joint created between feeder and implement
 	public Vector3 vector_zeros = new Vector3(0.0f, 0.0f, 0.0f); //a vector location used to return every wheel in the scene to 0 rotation
 	public bool nearby_hitch; //used to check if an implement has been push in close proximity to feeder
 	public GameObject attach_implement_button; //the implement attach button that links to LCS
 	private float hitch_timer; //a float that counts with Time.deltaTime to limit hitch updates
 	public GameObject nearby_implement_hitch; //the game object in the scene of the implement being close to feeder
 	public GameObject header_collider; //the collider that is attached to a header in order to harvest when active
-	public UnityEngine.FixedJoint trailer_fixed_joint; //the joint that is created when attaching a trailer
+	public FixedJoint trailer_fixed_joint; //the joint that is created when attaching a trailer
 	public bool attached_to_trailer = false; //a bool that is set to true when connected to trailer
 	public Transform[] wheels; //used to stop wheels from moving when combine is attached to trailer
 	[SerializeThis]

@@ -13,7 +13,6 @@ public class FPS : MonoBehaviour
 	private float frames = 0f;
 	private float timeleft;	
 	private UILabel label;
-	private GUIText gt;
 	private float updateInterval = 0.5f;
 	public float prev_dt = 30f;
 

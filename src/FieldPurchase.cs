@@ -52,7 +52,7 @@ public class FieldPurchase : MonoBehaviour
 			renderer.enabled = true;
 		}
 
-		if (pressed && !held && pressed)
+		if (pressed && !held)
 		{
 			held = true;
 			purchase();

@@ -9,7 +9,6 @@ public class Foliage : MonoBehaviour
 	public int foliage_growth_stage;
 	public int base_bushel_amount;
 	public float foliage_stage_time;
-	Field field;
 
 	void Start()
 	{

@@ -3,7 +3,6 @@ using UnityEngine;
 public class FoliageRotate : MonoBehaviour
 {
 	private float time;
-	private float current_angle;
 	void Start()
 	{
 

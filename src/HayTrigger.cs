@@ -24,12 +24,12 @@ public class HayTrigger : MonoBehaviour {
 			if (wagon != null){
 				LCS.button_sell_hay.SetActive(true);
 				LCS.button_unload_hay.SetActive(true);
-				i_set = true;;
+				i_set = true;
 			}else{
 				if (i_set){
 					LCS.button_sell_hay.SetActive(false);
 					LCS.button_unload_hay.SetActive(false);
-					i_set = false;;
+					i_set = false;
 				}
 			}
 		}else{
@@ -39,7 +39,7 @@ public class HayTrigger : MonoBehaviour {
 			if (i_set){
 				LCS.button_sell_hay.SetActive(false);
 				LCS.button_unload_hay.SetActive(false);
-				i_set = false;;
+				i_set = false;
 			}
 		}
 	}

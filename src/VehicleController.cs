@@ -42,13 +42,7 @@ public class VehicleController : MonoBehaviour {
 	{
 		if(sv != null)
 		{
-			if(CombineCS && CombineCS.is_driven)
-			{
-			}
 			sv.Save();
-			if(CombineCS)
-			{
-			}
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's rendering holders: Renderer, Material, Light, Camera, RenderSettings, GUIText (plain: hold state, draw nothing).
+// Stand-in for UnityEngine's rendering holders: Renderer, Material, Light, Camera, RenderSettings (plain: hold state, draw nothing).
 namespace UnityEngine {
 	public class Renderer : Component {
 		public bool enabled = true;
@@ -91,9 +91,5 @@ namespace UnityEngine {
 
 	public static class RenderSettings {
 		public static Material skybox;
-	}
-
-	public class GUIText : Behaviour {
-		public string text = "";
 	}
 }
