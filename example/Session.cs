@@ -132,7 +132,7 @@ public class Session {
 	}
 
 	static float Num (string s) {
-		return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
 
 	// The left thumbstick: the thumb goes to (x, y) * radius, dragged from where it is now.

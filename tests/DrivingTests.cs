@@ -1,5 +1,4 @@
 // Through the start: enter and leave machines, drive, hitch, ride a trailer, refuel.
-using System;
 using UnityEngine;
 using Xunit;
 

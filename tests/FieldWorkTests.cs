@@ -2,7 +2,6 @@
 // Hitching has its own test (DrivingTests) and the lot is ~150 m from the fields, so a machine
 // is set where the player would have driven it (its hitch on the implement's, or at a field's edge facing +x);
 // the work itself is done with the buttons and the stick.
-using System;
 using UnityEngine;
 using Xunit;
 

@@ -1,7 +1,6 @@
 // Moving grain, the grain market, making hay and using hay, through the start.
 // Machines are put in place by transform where a player would drive them: driving distances follow
 // Time.timeScale, which LevelController sets from the wall clock, so a driven route is not repeatable.
-using System;
 using UnityEngine;
 using Xunit;
 

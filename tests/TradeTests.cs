@@ -140,8 +140,8 @@ public class TradeTests {
 		foreach (GameObject go in lsc.cows_go) herd.Add(go.GetComponent<AnimalController>());
 		foreach (GameObject go in lsc.sheep_go) herd.Add(go.GetComponent<AnimalController>());
 		foreach (GameObject go in lsc.pigs_go) herd.Add(go.GetComponent<AnimalController>());
-		Assert.Equal(9, herd.FindAll(a => a.gameObject.activeInHierarchy).Count);
 		herd = herd.FindAll(a => a.gameObject.activeInHierarchy);
+		Assert.Equal(9, herd.Count);
 		bool[] idle = new bool[herd.Count];
 		float[] speed = new float[herd.Count];
 		int restarts = 0, arrivals = 0, f = 0;

@@ -78,13 +78,11 @@ namespace UnityEngine {
 		volatile bool done;
 		string failure;
 		byte[] data;
-		string address;
 
 		public WWW (string url) : this(url, null) {
 		}
 
 		public WWW (string url, byte[] postData) {
-			address = url;
 			Task.Run(() => Fetch(url, postData));
 		}
 

@@ -21,7 +21,7 @@ namespace UnityEngine {
 		internal static void Reset () {
 			Screen.SetResolution(1280, 720, true);
 			Screen.sleepTimeout = SleepTimeout.SystemSetting;
-			QualitySettings.SetQualityLevel(3);
+			QualitySettings.SetQualityLevel(3, true);
 			AudioListener.volume = 1f;
 			RenderSettings.skybox = null;
 		}
@@ -37,7 +37,6 @@ namespace UnityEngine {
 		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 
 		public static int GetQualityLevel () { return level; }
-		public static void SetQualityLevel (int index) { SetQualityLevel(index, true); }
 		public static void SetQualityLevel (int index, bool applyExpensiveChanges) {
 			level = Mathf.Clamp(index, 0, names.Length - 1);
 		}

@@ -125,8 +125,6 @@ namespace UnityEngine {
 	}
 
 	public struct LayerMask {
-		public int value;
-
 		static string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Scenery" };
 
 		public static int NameToLayer (string layerName) {
